@@ -1,0 +1,42 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Floating coin text that fades in its second half second and is destroyed after one second.
+/// </summary>
+public class CoinsDisplayInfo : MonoBehaviour {
+
+	public TextMesh gainOrSpendIconText;
+	public TextMesh coinsText;
+	
+	private float waitTime = 1.0f;
+	
+	private Vector3 _originalScale = new Vector3(0.65f, 0.65f, 0.35f);
+	
+	private static float _OriginalOrthoSize = 2.5f;
+	
+	public void init(){
+		StartCoroutine(destoryIcon());
+		StartCoroutine(tweeningEff());
+	}
+	
+	public IEnumerator destoryIcon() {
+		
+		yield return new WaitForSeconds(waitTime);
+		DestroyImmediate (this.gameObject);
+	}
+	
+	public IEnumerator tweeningEff(){
+		yield return new WaitForSeconds(waitTime/2);
+		iTween.ColorTo(gameObject, iTween.Hash("a", 0, "easetype", iTween.EaseType.linear,"time", waitTime/2.0f));
+	}
+	
+	void LateUpdate(){
+		// Shrinks the text with the camera only when zoomed in below 2.5, for example size 1.25
+		// gives half scale. When zoomed out it keeps its current scale.
+		float zoomRatio = Camera.main.orthographicSize/_OriginalOrthoSize;
+		if(zoomRatio<1.0f){
+			transform.localScale = _originalScale*zoomRatio;
+		}
+	}
+}

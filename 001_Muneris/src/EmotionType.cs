@@ -1,0 +1,6 @@
+public enum EmotionType{
+	None,
+	Happy,
+	Angry,
+	Wait
+}

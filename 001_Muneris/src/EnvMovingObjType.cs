@@ -1,0 +1,4 @@
+public enum EnvMovingObjType{
+	People,
+	Car
+}

@@ -1,0 +1,4 @@
+public enum ExpandAreaBuyBtnType{
+	BuyByCoins=0,
+	BuyByPremiumCoins
+}

@@ -1,0 +1,62 @@
+using UnityEngine;
+
+public class ExpandAreaDialogController : MonoBehaviour {
+	public TextMesh title;
+	public TextMesh coinsDialog_Text;
+	public TextMesh premiumCoinsDialo_Text;
+	public GameObject coinsBuyBtn;
+	public GameObject premiumCoinsBtn;
+	
+	private MarketItemData midc;
+	private MarketItemData midpc;
+
+	public void init ()
+	{
+		// Columns and rows are read crosswise here, then both grown by one for the next size.
+		int nowRows = Store.CurrentStore.storeData.numCols;
+		int nowCols = Store.CurrentStore.storeData.numRow;
+		int playerLV = GameData.CurrentPlayerData.playerLevel;
+
+		// With 4 and 5 read in, the key is "6_5", matching ExpansionMarketDatas entries
+		// "6_5_coins" and "6_5_premiumCoins"; a missing size throws.
+		string indexKey = (nowCols + 1) +"_"+(nowRows+1);
+		midc = InventorySystem.ExpansionMarketDatas[indexKey+"_coins"];
+		midpc = InventorySystem.ExpansionMarketDatas[indexKey+"_premiumCoins"];
+
+		title.text = "Expand to "+(nowCols+1) +"x"+(nowRows+1) +"!";
+		premiumCoinsDialo_Text.text = "Expand for "+midpc.buyPremiumPrice+" Diamonds!";
+
+		// Only the coin option is level-gated; the diamond option is always offered.
+		int lvNeeded = InventorySystem.MarketingItemDatas[ GameData.GetFullItemID(midc.categoryIndex,midc.itemIndex)].lvUnlock;
+		if(lvNeeded > playerLV ){
+			coinsDialog_Text.text = "Expand for "+midc.buyPrice +" Coins!\n(Unlock By Lv "+lvNeeded+"!)";
+			enableCoinsBuyBtn (false);
+		}else{
+			coinsDialog_Text.text = "Expand for "+midc.buyPrice +" Coins!";
+			enableCoinsBuyBtn (true);
+		}
+	}
+
+	public void enableCoinsBuyBtn (bool isOn)
+	{
+		// A dimmed button also loses its collider, so it cannot be tapped.
+		float _alpha = isOn ? 1.0f : 0.3f;
+		Color _c = coinsBuyBtn.renderer.material.color;
+		coinsBuyBtn.renderer.material.color = new Color(_c.r, _c.g, _c.b, _alpha);
+		coinsBuyBtn.collider.enabled = isOn;
+	}
+
+	public void clickedExpandAreaBuyBtn( ExpandAreaBuyBtnType eabbt )
+	{
+		switch(eabbt){
+		case ExpandAreaBuyBtnType.BuyByCoins:
+			AudioController.PlayOneShot(AudioType.sfx_btnClick);
+			MarketSystem.ConfirmExpandArea(midc.categoryIndex, midc.itemIndex, true);
+			break;
+		case ExpandAreaBuyBtnType.BuyByPremiumCoins:
+			AudioController.PlayOneShot(AudioType.sfx_btnClick);
+			MarketSystem.ConfirmExpandArea(midpc.categoryIndex, midpc.itemIndex, true);
+			break;
+		}
+	}
+}

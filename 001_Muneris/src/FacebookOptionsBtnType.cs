@@ -1,0 +1,5 @@
+public enum FacebookOptionsBtnType {
+	Login = 0,
+	Logout,
+	Close
+}

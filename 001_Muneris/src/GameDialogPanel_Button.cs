@@ -1,0 +1,64 @@
+using UnityEngine;
+
+/// Example on how to manage a dialog button.
+/// When clicked it will call the ClickAction of the GameDialogPanel.
+public class GameDialogPanel_Button : MonoBehaviour
+{
+    public GameDialogPanel belongedPanel;						// Which GameDialogPanel handle the event?
+    public ManageType manageType;								// is this a button  "Yes", or "No"? Do we Want to Hide the dialog?
+    /// <summary>
+    /// For Yes and No, the panel is hidden before the callback runs, and the callbacks are cleared
+    /// after it. A callback that opens the same panel again with new actions will therefore lose
+    /// them.
+    /// </summary>
+    private void FingerEnd()
+    {
+        switch (manageType)
+        {
+            case ManageType.BuyPremiumCoins:
+                AudioController.PlayOneShot(Sound.s_Click);
+                belongedPanel.enable(false);
+                // Hides this dialog before opening the purchase page.
+                ConvertAndPurchaseController.ToPurchasePage();
+                break;
+            case ManageType.Quit:
+                AudioController.PlayOneShot(Sound.s_Close);
+                belongedPanel.enable(false);
+                break;
+                      
+            case ManageType.ScaleQuit:
+                AudioController.PlayOneShot(Sound.s_Close);
+                belongedPanel.enable(false, TweeningType.Scale);
+                break;
+            case ManageType.Yes:
+                AudioController.PlayOneShot(Sound.s_Close);
+                belongedPanel.enable(false);
+                if (belongedPanel.dialogInfo.yesAction != null)
+                {
+                    belongedPanel.dialogInfo.yesAction();
+                }
+                belongedPanel.removeListener();
+                break;
+
+            case ManageType.No:
+                AudioController.PlayOneShot(Sound.s_Close);
+                belongedPanel.enable(false);
+                if (belongedPanel.dialogInfo.noAction != null)
+                {
+                    belongedPanel.dialogInfo.noAction();
+                }
+                belongedPanel.removeListener();
+                break;
+        }                
+    }
+
+    // button hide the dialogpanel if clicked
+    public enum ManageType
+    {
+        Quit,           // determines if a button hides the dialog when clicked
+        BuyPremiumCoins,
+        ScaleQuit,
+        Yes,            // determines if a Yes button hides the dialog and perform "Yes" callback when clicked
+        No              // determines if a No button hides the dialog and perform "No" callback when clicked
+    }
+}

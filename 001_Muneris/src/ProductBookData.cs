@@ -1,0 +1,4 @@
+public class ProductBookData  {
+	public string productBookType;
+	public string[] productAvailableCategory;
+}

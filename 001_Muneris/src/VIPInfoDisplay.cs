@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the value text for one bonus bar.
+/// </summary>
+public class VIPInfoDisplay : MonoBehaviour {
+	public TextMesh theDisplayValueText;
+}
