@@ -121,32 +121,32 @@ public class ConvertAndPurchaseController : MonoBehaviour {
         {
 
             case PurchaseBtnType.Product0:
-                AudioController.PlayOneShot(AudioType.sfx_btnClick);  
+                AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);  
                 PurchaseManager.PurchaseInAppProduct(0);
                 break;
             case PurchaseBtnType.Product1:
-                AudioController.PlayOneShot(AudioType.sfx_btnClick);  
+                AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);  
                 PurchaseManager.PurchaseInAppProduct(1);
                 break;
             case PurchaseBtnType.Product2:
-                AudioController.PlayOneShot(AudioType.sfx_btnClick);  
+                AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);  
                 PurchaseManager.PurchaseInAppProduct(2);
                 break;
             case PurchaseBtnType.Product3:
-                AudioController.PlayOneShot(AudioType.sfx_btnClick);  
+                AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);  
                 PurchaseManager.PurchaseInAppProduct(3);
                 break;
             case PurchaseBtnType.Product4:
-                AudioController.PlayOneShot(AudioType.sfx_btnClick);  
+                AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);  
                 PurchaseManager.PurchaseInAppProduct(4);
                 break;
             case PurchaseBtnType.Product5:
-                AudioController.PlayOneShot(AudioType.sfx_btnClick);  
+                AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);  
                 PurchaseManager.PurchaseInAppProduct(5);
                 break;
 
             case PurchaseBtnType.Tapjoy:
-                AudioController.PlayOneShot(AudioType.sfx_btnClick);
+                AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
 
                 // Android routes by store platform; other platforms use the Muneris offer wall.
                 if (Application.platform == RuntimePlatform.Android)

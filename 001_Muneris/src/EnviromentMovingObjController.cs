@@ -72,7 +72,7 @@ public class EnviromentMovingObjController : MonoBehaviour {
 	/// For example, a 10-unit leg at speed 2 takes 5 seconds.
 	/// </summary>
 	private void walkTo (Transform t, Transform lookAt) {
-		if (envMovingObjType == EnvMovingObjType.Customer) {
+		if (envMovingObjType == EnvMovingObjType.People) {
 			_speed = this.gameObject.GetComponent<SimpleWalkAgentComponent>().m_maxSpeed;
 		} else if (envMovingObjType == EnvMovingObjType.Car) {
 			_speed = this.gameObject.GetComponent<EnviromentCarInfo>().maxSpeed;

@@ -26,7 +26,7 @@ public class EnvironmentBonusSystem : MonoBehaviour {
 	}
 
 	public void clickedActive () {
-		AudioController.PlayOneShot (AudioController.ButtonClick0);
+		AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
 		// Coins are awarded and the particle spawned before giftObj is destroyed, because both use
 		// giftObj's position.
 		createBonusIcon ();

@@ -50,11 +50,11 @@ public class ExpandAreaDialogController : MonoBehaviour {
 	{
 		switch(eabbt){
 		case ExpandAreaBuyBtnType.BuyByCoins:
-			AudioController.PlayOneShot(AudioType.sfx_btnClick);
+			AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
 			MarketSystem.ConfirmExpandArea(midc.categoryIndex, midc.itemIndex, true);
 			break;
 		case ExpandAreaBuyBtnType.BuyByPremiumCoins:
-			AudioController.PlayOneShot(AudioType.sfx_btnClick);
+			AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
 			MarketSystem.ConfirmExpandArea(midpc.categoryIndex, midpc.itemIndex, true);
 			break;
 		}

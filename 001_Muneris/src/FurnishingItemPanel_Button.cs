@@ -17,7 +17,7 @@ public class FurnishingItemPanel_Button : GUI3D_Button
 
     private void ClickButton()
     {
-        AudioController.PlayOneShot(Sfx.BtnNormal);
+        AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
         // The click sound always plays, even when no one is listening.
         if (OnButtonClicked != null)
         {

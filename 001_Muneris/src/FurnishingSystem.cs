@@ -604,7 +604,7 @@ public class FurnishingSystem : MonoBehaviour
             case FurishingItemPanel_ButtonType.Place:
                 if (state == FurnishState.SelectedObject)
                 {
-                    AudioController.PlayOneShot(AudioController.Effect.Magic);
+                    AudioController.PlayOneShot(AudioController.MAGIC);
                     placeSelectedItem();
                 }
                 break;

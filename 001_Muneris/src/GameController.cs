@@ -127,7 +127,7 @@ public class GameController : MonoBehaviour {
     }
 
     void showParentalNotice() {
-        if (TutorSystem.checkCurrentTutorStep() == 0 && CurrentPlatformSetting.currentPlatform == Platform.kindle)
+        if (TutorSystem.checkCurrentTutorStep() == 0 && CurrentPlatformSetting.currentPlatform == Platform.Kindle)
         {
             ShowManagePanel(GameDialogPanelType.NoticeBoard, "Pet Cafe is a freemium game, but some of the items and staff require extra pet points or coins. Purchasing pet points will charge your Amazon account. You can enable Parental Controls in your phone's Settings to prevent unwanted purchases.");
         }
@@ -146,7 +146,7 @@ public class GameController : MonoBehaviour {
         {
             Muneris.Manager.LoadTakeover("featuredApp", new TestTakeoverDelegate());
         }
-        else if (CurrentPlatformSetting.currentPlatform != Platform.kindle && CurrentPlatformSetting.currentPlatform != Platform.w3i)
+        else if (CurrentPlatformSetting.currentPlatform != Platform.Kindle && CurrentPlatformSetting.currentPlatform != Platform.w3i)
         {
             ChartBoostController.showInterstitial(String.Empty);
         }
@@ -284,14 +284,14 @@ public class GameController : MonoBehaviour {
 	void onProductProgressCompleteRewardInited(ProductLifeCycle plc)
 	{
 		ItemData iData = plc.getItemData();
-		// numInteractions is one less than the interactive progress count, so a product with a
-		// single progress step divides by zero here; the float result feeds Mathf.Round and Max.
+		// numInteractions is one less than the interactive progress count; a product with a
+		// single progress step has none, and its divisor is kept at 1.
 		int numInteractions = plc.getNumInteractiveProgress() - 1;
 		// Each interaction grants 20% of the product's expGained split across the interactions,
 		// but never less than 1. Example: expGained 50, 3 interactions gives round(10/3)=3 exp per
 		// star.
 		int exp = (int)Mathf.Max(1, Mathf.Round((0.2f * ProductSystem.GetProductGenericData(
-			iData.categoryIndex,iData.itemIndex).expGained) / (float)numInteractions));
+			iData.categoryIndex,iData.itemIndex).expGained) / (float)Mathf.Max(1, numInteractions)));
 		// On the final Prepared star the remainder is paid out so the total reaches expGained.
 		// Example: 50 - 3*3 = 41; Max keeps it from going negative when the per-star floor of 1
 		// overshoots.
@@ -831,7 +831,7 @@ public class GameController : MonoBehaviour {
 		{
 			if (Application.platform == RuntimePlatform.Android)
 			{
-				if(CurrentPlatformSetting.currentPlatform != Platform.kindle && 
+				if(CurrentPlatformSetting.currentPlatform != Platform.Kindle && 
 				   Application.internetReachability != NetworkReachability.NotReachable) 
 				{
 					 PurchaseManager.CheckW3iPoint();
@@ -1426,7 +1426,7 @@ public class GameController : MonoBehaviour {
 			// Offline earning is based on seconds since the last logout; the product count it
 			// returns is consumed from the store with the same call.
 			int earning = OfflineEarningController.ComputeOfflineEarning((float) (TimeManager.GetCurrentDateTime() - 
-				GameData.CurrentPlayerData.lastLogoutTime).TotalSeconds, out numProducts);
+				GameData.CurrentPlayerData.lastLogoutTime).TotalSeconds, ref numProducts);
 			
 			if(earning > 0)
 			{

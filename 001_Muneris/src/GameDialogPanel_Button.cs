@@ -16,22 +16,22 @@ public class GameDialogPanel_Button : MonoBehaviour
         switch (manageType)
         {
             case ManageType.BuyPremiumCoins:
-                AudioController.PlayOneShot(Sound.s_Click);
+                AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
                 belongedPanel.enable(false);
                 // Hides this dialog before opening the purchase page.
                 ConvertAndPurchaseController.ToPurchasePage();
                 break;
             case ManageType.Quit:
-                AudioController.PlayOneShot(Sound.s_Close);
+                AudioController.PlayOneShot(AudioController.BUTTON_CLOSE);
                 belongedPanel.enable(false);
                 break;
                       
             case ManageType.ScaleQuit:
-                AudioController.PlayOneShot(Sound.s_Close);
+                AudioController.PlayOneShot(AudioController.BUTTON_CLOSE);
                 belongedPanel.enable(false, TweeningType.Scale);
                 break;
             case ManageType.Yes:
-                AudioController.PlayOneShot(Sound.s_Close);
+                AudioController.PlayOneShot(AudioController.BUTTON_CLOSE);
                 belongedPanel.enable(false);
                 if (belongedPanel.dialogInfo.yesAction != null)
                 {
@@ -41,7 +41,7 @@ public class GameDialogPanel_Button : MonoBehaviour
                 break;
 
             case ManageType.No:
-                AudioController.PlayOneShot(Sound.s_Close);
+                AudioController.PlayOneShot(AudioController.BUTTON_CLOSE);
                 belongedPanel.enable(false);
                 if (belongedPanel.dialogInfo.noAction != null)
                 {

@@ -359,7 +359,7 @@ public class ProductCreator : ActionFacility {
 		if(!GameData.IsHostPlayer){
 			return;
 		}
-		AudioController.PlayOneShot((int)AudioType.TAPPRODUCT);
+		AudioController.PlayOneShot(AudioController.TAP_PRODUCT);
 		
 		if(productLifeCycle){
 			switch(productLifeCycle.state){

@@ -62,7 +62,7 @@ public class QuestSystem : MonoBehaviour
 	{
 		// Default definitions from Resources are always read; they fill any IDs missing from the
 		// save and replace it entirely when it cannot be read.
-		SerializableDictionary<string, Quest> rQuests = XMLSerializer.DeserializeObject2<SerializableDictionary<string, Quest>>( ((TextAsset)Resources.Load(_Instance.defaultResDataPath)).text );
+		SerializableDictionary<string, Quest> rQuests = GameSerializer.DeserializeObject2<SerializableDictionary<string, Quest>>( ((TextAsset)Resources.Load(_Instance.defaultResDataPath)).text );
 		if(File.Exists(CrossPlatformManager.DocumentRoot() + _Instance.saveFileName))
 		{
 			_AllQuests = ServerSyncController.GetInstanceFromVersionedSave<SerializableDictionary<string,Quest>>(_Instance.saveFileName);			
@@ -280,7 +280,7 @@ public class QuestSystem : MonoBehaviour
 					OnQuestCompleted(_AllQuests[questID]);
 				}
 				
-				AudioController.PlayOneShot((int)AudioClipID.Fail_01);
+				AudioController.PlayOneShot(AudioController.FAIL_01);
 			}
 			
 			if(OnQuestProgressAdvanced != null)

@@ -296,7 +296,7 @@ public class StaffSelection : MonoBehaviour
             // current level's entry, so entry i is the cost of going from level i to i+1.
             if (ssd.currentLv < currentStaffData.staffLvData.Length-1){
                 trainBtn.SetActiveRecursively(true);
-                if (currentStaffData.staffLvData[ssd.currentLv].currencyType == CurrencyType.Coin){
+                if (currentStaffData.staffLvData[ssd.currentLv].currencyType == CurrencyType.BasicCoin){
                     trainByCoinIcon.SetActiveRecursively(true);
                     trainByPCoinIcon.SetActiveRecursively(false);
                 }else if (currentStaffData.staffLvData[ssd.currentLv].currencyType == CurrencyType.PremiumCoin){
@@ -319,7 +319,7 @@ public class StaffSelection : MonoBehaviour
             var remainingPrice = StaffBookController.RecoverPrice(currentStaffData);
 
             var minPrice = 0;
-            if (currentStaffData.recoverCurrenyType == CurrencyType.Coin){
+            if (currentStaffData.recoverCurrenyType == CurrencyType.BasicCoin){
                 // For coins the lowest accepted refill price is a fifth of the full price
                 // (recoverPrice 500 gives 100); for premium coins it is a fixed 5. The button is
                 // hidden when the remaining price drops below this minimum.
@@ -342,7 +342,7 @@ public class StaffSelection : MonoBehaviour
                      refillPowerBtn.SetActiveRecursively(true);
                      refillPriceText.text = remainingPrice.ToString();
                      
-                     if (currentStaffData.recoverCurrenyType == CurrencyType.Coin){
+                     if (currentStaffData.recoverCurrenyType == CurrencyType.BasicCoin){
                          recoverByCoinIcon.SetActiveRecursively(true);
                          recoverByPCoinIcon.SetActiveRecursively(false);
                      }else if (currentStaffData.recoverCurrenyType == CurrencyType.PremiumCoin){
@@ -362,7 +362,7 @@ public class StaffSelection : MonoBehaviour
         if (ssd == null){
             hireBtn.SetActiveRecursively(true);
 
-            if (currentStaffData.currencyType == CurrencyType.Coin){
+            if (currentStaffData.currencyType == CurrencyType.BasicCoin){
                 hireByCoinIcon.SetActiveRecursively(true);
                 hireByPCoinIcon.SetActiveRecursively(false);
             }else if (currentStaffData.currencyType == CurrencyType.PremiumCoin){
@@ -417,7 +417,7 @@ public class StaffSelection : MonoBehaviour
     public void clickedSelectionBtn(StaffSelectionBtnType ssbt){
         switch(ssbt){
             case StaffSelectionBtnType.Duty:
-                AudioController.PlayOneShot(Sfx.BtnSwitch);
+                AudioController.PlayOneShot(AudioController.BUTTON_SWITCH);
 
                 // The sound still plays, but duty cannot be toggled until every tutorial is
                 // finished.
@@ -427,19 +427,19 @@ public class StaffSelection : MonoBehaviour
                 switchDuty();
                 break;
             case StaffSelectionBtnType.Hire:
-                AudioController.PlayOneShot(Sfx.BtnNormal);
+                AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
                 hireStaff();
                 break;
             case StaffSelectionBtnType.Recover:
-                AudioController.PlayOneShot(Sfx.BtnNormal);
+                AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
                 recoverStaff();
                 break;
             case StaffSelectionBtnType.Train:
-                AudioController.PlayOneShot(Sfx.BtnNormal);
+                AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
                 trainStaff();
                 break;
             case StaffSelectionBtnType.WakeUp:
-                AudioController.PlayOneShot(Sfx.BtnWakeUp);
+                AudioController.PlayOneShot(AudioController.BUTTON_WAKEUP);
                 wakeupStaff();
                 break;
         }

@@ -186,19 +186,19 @@ public class VIPDialogController : MonoBehaviour {
     public void clickedBtn(VIPDialogBtnType vdt) {
         switch (vdt) {
             case VIPDialogBtnType.NextPage:
-                AudioController.PlayOneShot(AudioController.ButtonClick);
+                AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
                 turnNextPage();
                 break;
             case VIPDialogBtnType.PreviousPage:
-                AudioController.PlayOneShot(AudioController.ButtonClick);
+                AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
                 turnPrevPage();
                 break;
             case VIPDialogBtnType.InfoPageClose:
-                AudioController.PlayOneShot(AudioController.ButtonBackClick);
+                AudioController.PlayOneShot(AudioController.BUTTON_CLOSE);
                 returnVIPSelectionDialog();
                 break;
             case VIPDialogBtnType.SelectionPageClose:
-                AudioController.PlayOneShot(AudioController.ButtonBackClick);
+                AudioController.PlayOneShot(AudioController.BUTTON_CLOSE);
                 backMainMenu();
                 break;
         }
@@ -218,7 +218,7 @@ public class VIPDialogController : MonoBehaviour {
     /// </summary>
     public void clickedSelectionBtn(string vipID) {
         closeVIPSelectionDialog();
-        AudioController.PlayOneShot(AudioController.ButtonClick0);
+        AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
         vipInfoController.initVIPInfo(VIPDatas[vipID]);
     }
 }

@@ -2,6 +2,16 @@ using UnityEngine;
 
 public class AudioController : MonoBehaviour
 	{
+	// Sound ids: indices into SFXs for PlayOneShot(int).
+	public const int BUTTON_CLICKED = 0;
+	public const int BUTTON_CLOSE = 1;
+	public const int DIALOG_PAGECHANGE = 2;
+	public const int BUTTON_SWITCH = 3;
+	public const int BUTTON_WAKEUP = 4;
+	public const int TAP_PRODUCT = 6;
+	public const int MAGIC = 7;
+	public const int FAIL_01 = 8;
+
 	public delegate void AudioController_ToggleHandler(bool toggleOn);
 	public static event AudioController_ToggleHandler OnToggleSound;
 

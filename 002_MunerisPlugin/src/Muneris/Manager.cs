@@ -112,7 +112,8 @@ namespace Muneris
 		private static string resourceFile = "envars";
 		private static string versionString = "2.0.0";
 		private static string authenticationPassword = "hello";
-		private static string munerisURL = "https://muneris.pelmevel.com/api/";
+		// The Muneris server; the host points it at its stand-in (default port 8766 on 127.0.0.1).
+		public static string munerisURL = "http://127.0.0.1:8766/api/";
 		private static string envarsPath = Application.persistentDataPath + "/envars.json";
 
 		public static string GetApplicationVersion()

@@ -1,0 +1,12 @@
+public enum GameViewBtnType{
+	DesignMenu,
+	MainMenu,
+	StaffMenu,
+	VIP_OK,
+	ToTakePhotoMode,
+	News,
+	VisitNeighbour,
+	BackHome,
+	ToggleFunctionalItemPanel,
+	Quest,
+}

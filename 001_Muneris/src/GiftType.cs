@@ -1,0 +1,5 @@
+public enum GiftType{
+	Coins,
+	PremiumCoins,
+	Exp,
+}

@@ -1,0 +1,5 @@
+public enum InventoryDisplayMode{
+	NotDisplayed,
+	HalfDisplay,
+	Close,
+}

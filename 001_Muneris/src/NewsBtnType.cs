@@ -1,0 +1,5 @@
+public enum NewsBtnType{
+	PrevPage,
+	NextPage,
+	GoTarget,
+}

@@ -1,0 +1,7 @@
+public enum NewsType{
+	StoreNews,
+	ProductNews,
+	StaffNews,
+	QuestNews,
+	URLNews,
+}

@@ -1,0 +1,5 @@
+public enum OptionsBtnType{
+	SFX,
+	BGM,
+	HighResolution,
+}

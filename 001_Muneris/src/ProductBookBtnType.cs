@@ -1,0 +1,8 @@
+public enum ProductBookBtnType{
+	Close,
+	Back,
+	PreviousPage,
+	NextPage,
+	AddCoins,
+	AddPoints,
+}

@@ -1,0 +1,8 @@
+public enum ProductLifeCycleState{
+	Waiting,
+	InProgress,
+	Prepared,
+	WaitCompleted,
+	Served,
+	Voided,
+}

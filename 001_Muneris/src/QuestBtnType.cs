@@ -1,0 +1,6 @@
+public enum QuestBtnType{
+	OpenQuestDialog,
+	CloseQuestDialog,
+	RefreshQuest,
+	CloseQuestCompleteDialog,
+}

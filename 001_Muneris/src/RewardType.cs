@@ -1,0 +1,6 @@
+public enum RewardType{
+	HenShout,
+	Online,
+	Offline,
+	Satisfaction,
+}

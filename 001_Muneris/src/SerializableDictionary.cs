@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+/// <summary>
+/// A Dictionary that XmlSerializer can write and read, as
+/// &lt;item&gt;&lt;key&gt;...&lt;/key&gt;&lt;value&gt;...&lt;/value&gt;&lt;/item&gt; elements.
+/// </summary>
+[XmlRoot("dictionary")]
+public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IXmlSerializable {
+	public XmlSchema GetSchema(){
+		return null;
+	}
+
+	public void ReadXml(XmlReader reader){
+		XmlSerializer keySerializer = new XmlSerializer(typeof(TKey));
+		XmlSerializer valueSerializer = new XmlSerializer(typeof(TValue));
+		bool isEmpty = reader.IsEmptyElement;
+		reader.Read();
+		if(isEmpty) return;
+		reader.MoveToContent();
+		while(reader.NodeType != XmlNodeType.EndElement){
+			reader.ReadStartElement("item");
+			reader.ReadStartElement("key");
+			TKey key = (TKey)keySerializer.Deserialize(reader);
+			reader.ReadEndElement();
+			reader.ReadStartElement("value");
+			TValue value = (TValue)valueSerializer.Deserialize(reader);
+			reader.ReadEndElement();
+			reader.ReadEndElement();
+			this[key] = value;
+			reader.MoveToContent();
+		}
+		reader.ReadEndElement();
+	}
+
+	public void WriteXml(XmlWriter writer){
+		XmlSerializer keySerializer = new XmlSerializer(typeof(TKey));
+		XmlSerializer valueSerializer = new XmlSerializer(typeof(TValue));
+		XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
+		ns.Add("", "");
+		foreach(KeyValuePair<TKey, TValue> kvp in this){
+			writer.WriteStartElement("item");
+			writer.WriteStartElement("key");
+			keySerializer.Serialize(writer, kvp.Key, ns);
+			writer.WriteEndElement();
+			writer.WriteStartElement("value");
+			valueSerializer.Serialize(writer, kvp.Value, ns);
+			writer.WriteEndElement();
+			writer.WriteEndElement();
+		}
+	}
+}

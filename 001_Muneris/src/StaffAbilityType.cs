@@ -1,0 +1,5 @@
+public enum StaffAbilityType{
+	Speed,
+	TipsChance,
+	TipsQuantityRatio,
+}

@@ -1,0 +1,7 @@
+public enum StaffDutyState{
+	Working,
+	FullPowerAndOffDuty,
+	ResttingAndRecoverPower,
+	WaitWakeUp,
+	Sleeping,
+}

@@ -1,0 +1,7 @@
+public enum StaffSelectionBtnType{
+	Hire,
+	Train,
+	Duty,
+	Recover,
+	WakeUp,
+}

@@ -1,0 +1,8 @@
+public enum StoreState{
+	Init,
+	InitialFacilityPathCheck,
+	InitialStaffPathCheck,
+	PrepareStaffs,
+	Running,
+	Closed,
+}

@@ -1,0 +1,18 @@
+public enum TipsType{
+	PreparingStore,
+	StoreIsClosed,
+	NoProduct,
+	ProductLowInStock,
+	NotEnoughSeats,
+	NotEnoughStaffs,
+	HireStaffTips,
+	StaffUpgradeTips,
+	ProductCreatorTips,
+	DesignModeExpTips,
+	VIPAppearance,
+	InteractiveEvent,
+	NoNetworkReachability,
+	CheckingOnlineSaveConnection,
+	CanConnectToOnlineSaveAPI,
+	CannotConnectToOnlineSaveAPI,
+}

@@ -1,0 +1,5 @@
+public enum TweeningType{
+	Hide,
+	Alpha,
+	Scale,
+}

@@ -1,0 +1,6 @@
+public enum VIPDialogBtnType{
+	PreviousPage,
+	NextPage,
+	InfoPageClose,
+	SelectionPageClose,
+}

@@ -1,0 +1,7 @@
+namespace Muneris
+{
+	public interface AlertDelegate
+	{
+		void AlertClosed( string option );
+	}
+}

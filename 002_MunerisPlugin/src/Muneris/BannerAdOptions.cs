@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Muneris
+{
+	public class BannerAdOptions
+	{
+		public ScreenOrientation orientation;
+	}
+}

@@ -1,0 +1,8 @@
+namespace Muneris
+{
+	public interface BannerAdsDelegate
+	{
+		void ReceivedAds();
+		void FailedAds();
+	}
+}

@@ -1,0 +1,7 @@
+namespace Muneris
+{
+	public interface EnvarsPlugin : Plugin
+	{
+		void GetEnvars();
+	}
+}

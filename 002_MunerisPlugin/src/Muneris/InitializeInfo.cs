@@ -1,0 +1,10 @@
+namespace Muneris
+{
+	public class InitializeInfo
+	{
+		public string bundleId;
+		public string appVersion;
+		public string appKey;
+		public bool debug;
+	}
+}

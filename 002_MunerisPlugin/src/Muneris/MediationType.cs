@@ -1,0 +1,8 @@
+namespace Muneris
+{
+	public enum MediationType
+	{
+		MEDIATION_ADS,
+		MEDIATION_TAKEOVER
+	}
+}

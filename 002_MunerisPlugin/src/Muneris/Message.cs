@@ -1,0 +1,8 @@
+namespace Muneris
+{
+	public interface Message
+	{
+		string GetID();
+		int GetPoints();
+	}
+}

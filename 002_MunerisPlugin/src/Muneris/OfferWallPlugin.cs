@@ -1,0 +1,8 @@
+namespace Muneris
+{
+	public interface OfferWallPlugin : Plugin
+	{
+		void ShowOfferWall( TakeoverDelegate del );
+		int GetOfferCount();
+	}
+}

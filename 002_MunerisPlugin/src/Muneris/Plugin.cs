@@ -1,0 +1,8 @@
+namespace Muneris
+{
+	public interface Plugin
+	{
+		void Initialize( VariableProvider config );
+		void Reconfigure( VariableProvider config );
+	}
+}

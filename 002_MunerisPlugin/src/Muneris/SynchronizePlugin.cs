@@ -1,0 +1,7 @@
+namespace Muneris
+{
+	public interface SynchronizePlugin : Plugin
+	{
+		void Synchronize( float delta );
+	}
+}

@@ -1,0 +1,7 @@
+namespace Muneris
+{
+	public interface TakeoverPlugin : Plugin
+	{
+		void LoadTakeover( string zone, TakeoverDelegate callback );
+	}
+}

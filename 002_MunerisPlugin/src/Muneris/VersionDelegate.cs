@@ -1,0 +1,8 @@
+namespace Muneris
+{
+	public interface VersionDelegate
+	{
+		void NoUpdateAvailable();
+		void CriticalUpdateAvailable( string title, string message );
+	}
+}

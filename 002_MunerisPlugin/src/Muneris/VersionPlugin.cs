@@ -1,0 +1,7 @@
+namespace Muneris
+{
+	public interface VersionPlugin : Plugin
+	{
+		void CheckVersion( VersionDelegate callback );
+	}
+}

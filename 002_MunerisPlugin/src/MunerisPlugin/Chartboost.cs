@@ -1,0 +1,20 @@
+using Muneris;
+
+namespace MunerisPlugin
+{
+	/// <summary>
+	/// Chartboost takeovers. No Chartboost SDK is linked into this build, so every takeover load fails at once
+	/// and mediation moves on to the next plugin.
+	/// </summary>
+	public class Chartboost : TakeoverPlugin
+	{
+		public void Initialize(VariableProvider config) {}
+
+		public void Reconfigure(VariableProvider config) {}
+
+		public void LoadTakeover(string zone, TakeoverDelegate callback)
+		{
+			callback.TakeoverLoadFailed();
+		}
+	}
+}

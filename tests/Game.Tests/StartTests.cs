@@ -1,0 +1,58 @@
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Issue: the start, from "initialization" into "store", with and without the save server.
+	public class StartTests
+	{
+		[Fact]
+		public void BootsIntoStoreAndReadsItsSavesBackOnTheNextRun ()
+		{
+			Host.Options options = TestGame.NewOptions();
+			using (TestGame.Boot(options)) {
+				Assert.True(File.Exists(Path.Combine(options.Saves, "playerData_versioned.xml")));
+				Assert.Equal(500, GameData.CurrentPlayerData.basicCoins);
+				GameController.AddCoins(CurrencyType.BasicCoin, 123);
+			}
+			using (TestGame.Boot(options)) {
+				Assert.False(Initialization.IsFirstTimePlayer);
+				Assert.Equal(623, GameData.CurrentPlayerData.basicCoins);
+			}
+		}
+
+		[Fact]
+		public void ASilentSaveServerTimesOutAfterFiveSecondsAndTheGameStartsOffline ()
+		{
+			TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+			silent.Start();
+			try {
+				Host.Options options = TestGame.NewOptions();
+				options.StartSaveServer = false;
+				options.SaveServerPort = ((IPEndPoint)silent.LocalEndpoint).Port;
+				using (Host.Game game = Host.Game.Start(options)) {
+					Engine.Run(4.8f);
+					Assert.Equal("initialization", Application.loadedLevelName);
+					Assert.True(game.RunUntilScene("store", 1f));
+					Assert.Empty(Engine.Errors);
+				}
+			} finally {
+				silent.Stop();
+			}
+		}
+
+		[Fact]
+		public void ACorruptedPlayerSaveIsRecoveredFromTheDefaults ()
+		{
+			Host.Options options = TestGame.NewOptions();
+			File.WriteAllText(Path.Combine(options.Saves, "playerData_versioned.xml"), "not a save");
+			using (TestGame.Boot(options)) {
+				Assert.Equal(500, GameData.CurrentPlayerData.basicCoins);
+				Assert.NotNull(ServerSyncController.GetInstanceFromVersionedSave<PlayerData>("playerData_versioned.xml"));
+			}
+		}
+	}
+}
