@@ -20,8 +20,14 @@ namespace Host
 			Directory.CreateDirectory(options.Saves);
 			Engine.DataFolder = options.Saves;
 			Engine.Platform = options.Platform;
+			SystemInfo.deviceUniqueIdentifier = options.Device;
 			if (options.StartSaveServer) {
-				SaveServer.Start(options.SaveServerPort);
+				try {
+					SaveServer.Start(options.SaveServerPort);
+				} catch (System.Net.HttpListenerException) {
+					// Another player's game or the server's own program holds the port: the saves go there.
+					Console.WriteLine("using the save server already on 127.0.0.1:" + options.SaveServerPort);
+				}
 			}
 			Muneris.Manager.munerisURL = "http://127.0.0.1:" + options.MunerisServerPort + "/api/";
 			if (options.StartMunerisServer) {
@@ -76,6 +82,17 @@ namespace Host
 				case "show":
 					Show(w.Length > 1 ? w[1] : null, output);
 					break;
+				case "pause":
+				case "resume":
+					Engine.Pause(w[0] == "pause");
+					Engine.Run(0.5f);
+					break;
+				case "back":
+					Engine.KeyUp = KeyCode.Escape;
+					Engine.Frame();
+					Engine.KeyUp = KeyCode.None;
+					Engine.Run(0.5f);
+					break;
 				default:
 					output.WriteLine("unknown command: " + w[0]);
 					break;
@@ -96,17 +113,18 @@ namespace Host
 			Vector3 from = go.transform.position;
 			Engine.PointAt(go, from);
 			Touch(TouchPhase.Began);
+			// The finger slides on the screen too (4 pixels a frame), as the game tells a drag from a tap by it.
 			for (int i = 1; i <= 10; i++) {
 				Engine.PointAt(go, Vector3.Lerp(from, to, i / 10f));
-				Touch(TouchPhase.Moved);
+				Touch(TouchPhase.Moved, i * 4f);
 			}
-			Touch(TouchPhase.Ended);
+			Touch(TouchPhase.Ended, 40f);
 			Release();
 		}
 
-		private static void Touch (TouchPhase phase)
+		private static void Touch (TouchPhase phase, float dx = 0f)
 		{
-			Engine.Touches = new[] { new Touch { fingerId = 0, phase = phase, position = new Vector2(Screen.width / 2f, Screen.height / 2f) } };
+			Engine.Touches = new[] { new Touch { fingerId = 0, phase = phase, position = new Vector2(Screen.width / 2f + dx, Screen.height / 2f) } };
 			Engine.Frame();
 		}
 

@@ -18,7 +18,7 @@ namespace Host
 			}
 			using (Game game = Game.Start(options)) {
 				game.RunUntilScene("store", 30f);
-				Console.WriteLine("ready: tap NAME | drag NAME X Z | wait SECONDS | show [NAME] | quit");
+				Console.WriteLine("ready: tap NAME | drag NAME X Z | wait SECONDS | show [NAME] | pause | resume | back | quit");
 				string line;
 				while ((line = Console.ReadLine()) != null) {
 					if (!game.Command(line, Console.Out)) {
@@ -34,6 +34,7 @@ namespace Host
 	public class Options
 	{
 		public const string Usage = "usage: host [--bundle ID] [--platform RuntimePlatform] [--saves DIR] "
+			+ "[--device ID] "
 			+ "[--save-server PORT|none] [--muneris-server PORT|none]";
 
 		public string Bundle = Scenes.DefaultBundle;
@@ -43,6 +44,7 @@ namespace Host
 		public bool StartSaveServer = true;
 		public int MunerisServerPort = 8766;
 		public bool StartMunerisServer = true;
+		public string Device = SystemInfo.deviceUniqueIdentifier;
 
 		public static Options Parse (string[] args)
 		{
@@ -53,6 +55,7 @@ namespace Host
 					case "--bundle": o.Bundle = v; break;
 					case "--platform": o.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), v, true); break;
 					case "--saves": o.Saves = Path.GetFullPath(v); break;
+					case "--device": o.Device = v; break;
 					case "--save-server": o.StartSaveServer = v != "none"; o.SaveServerPort = v == "none" ? o.SaveServerPort : int.Parse(v, CultureInfo.InvariantCulture); break;
 					case "--muneris-server": o.StartMunerisServer = v != "none"; o.MunerisServerPort = v == "none" ? o.MunerisServerPort : int.Parse(v, CultureInfo.InvariantCulture); break;
 					default: return null;

@@ -31,7 +31,7 @@ namespace Host
 		{
 			return Enum.GetValues(typeof(Platform)).Cast<Platform>().Select(p => new SwitchPlatform {
 				bundleID = p.ToString(), platform = p, version = "1.0", munerisAppKey = "", itunesID = "",
-				productKey = "", productsIds = new string[0], facebookID = "",
+				productKey = "", productsIds = Enumerable.Range(0, 6).Select(i => p + "_product" + i).ToArray(), facebookID = "",
 				tapjoyPlayPerAction = Enumerable.Range(0, 8).Select(i => p + "_ppa" + i).ToArray(),
 			}).ToArray();
 		}
@@ -44,9 +44,20 @@ namespace Host
 
 			ServerSyncController sync = Wiring.Root<ServerSyncController>("ServerSyncController");
 			sync.serverAPI = "http://127.0.0.1:" + Options.SaveServerPort + "/api.php";
+			// On an iPhone build the scene names the app itself (there is no native app bundle to ask here).
+			sync.usePresetBundleID = sync.usePresetVersion = Options.Platform == RuntimePlatform.IPhonePlayer;
+			sync.presetBundleID = Options.Bundle;
+			sync.presetVersion = "1.0";
 
-			Wiring.Root<PurchaseManager>();
+			Wiring.Root<PurchaseManager>().gameObject.AddComponent<StoreKitController>();
+			Wiring.Root<AmazonSDKBridge>();
+			Wiring.Root<MunerisBridge>();
+			Wiring.Root<SocialNetworkingController>();
 			Wiring.Root<TitleScreen>().gameObject.AddComponent<AudioListener>();
+			// The sound player (kept across scenes): its clips indexed by the sound ids the game plays.
+			AudioController audio = Wiring.Root<AudioController>();
+			audio.SFXs = Enumerable.Range(0, 18).Select(i => new AudioClip { name = "sfx" + i }).ToArray();
+			audio.BGMs = Enumerable.Range(0, 2).Select(i => new AudioClip { name = "bgm" + i }).ToArray();
 
 			Initialization init = Wiring.Root<Initialization>();
 			init.pathManager = Wiring.Root<PathManagerComponent>("PathManager");
@@ -74,18 +85,19 @@ namespace Host
 			typeof(OfflineEarningController), typeof(StaffManager), typeof(GameView), typeof(Store), typeof(GameController),
 			typeof(FurnishingSystem), typeof(InventorySystem), typeof(VIPSystem), typeof(InstanceGenerator), typeof(Door),
 			typeof(ProductSystem), typeof(ProductBookController), typeof(StaffBookController), typeof(SelectionSystem),
-			typeof(CameraManager), typeof(NavigationPanelController), typeof(RemindSystem), typeof(QuestSystem),
+			typeof(CameraManager), typeof(NavigationPanelController), typeof(RemindSystem), typeof(QuestSystem), typeof(QuestCheckingManager),
 			typeof(QuestDialogViewController), typeof(NewsSystem), typeof(EnviromentSystem), typeof(EnviromentMovingObjSystem),
 			typeof(EnviromentCarGenerator), typeof(InteractiveEventSystem), typeof(PhotoTakingAndUploadSystem),
 			typeof(GenOfflineRewardSystem), typeof(ExpendAreaIcon_Controller), typeof(VIPDialogController), typeof(TutorSystem),
 			typeof(OptionsController), typeof(MainMenuController), typeof(GameFeatureTrialController), typeof(FunctionalItemPanel),
-			typeof(SocialNetworkingManager), typeof(ToastController),
+			typeof(SocialNetworkingManager), typeof(ToastController), typeof(EnvironmentBonusSystem),
 		};
 
 		// The scene's objects in the café itself (tapped through fingerManager_facility); the others are UI.
 		private static readonly Type[] _world = {
 			typeof(Camera), typeof(Store), typeof(TouchLocalMovement), typeof(Door), typeof(PathGridComponent), typeof(FurnishingSystem),
 			typeof(EnviromentSystem), typeof(EnviromentMovingObjSystem), typeof(EnviromentCarGenerator), typeof(InteractiveEventSystem),
+			typeof(EnvironmentBonusSystem),
 		};
 
 		// What the scene file says beyond "fill what is empty": the fields the game sets at run time (left empty),
@@ -94,10 +106,13 @@ namespace Host
 		{
 			Wiring.Unset<TweenElement>("backgroundBlocker");
 			Wiring.Unset<ToastController>("toastObjSlot", "toastTextSlot");
+			Wiring.Unset<GameView>("tutorBtnSlot");
+			Wiring.Unset<ProductCreator>("tutorBtn");
 			Wiring.Unset<Store>("closestAvailableHostTableEntrancePoint", "storeData", "pathManager", "pathManager_facilityCheck", "zChecker", "xChecker");
 			Wiring.Size<GameView>("tweenElement", 11);
 			Wiring.Size<OptionsController>("tm_states", Enum.GetValues(typeof(OptionsBtnType)).Length);
 			Wiring.Size<RemindSystem>("remindIcons", 1);
+			Wiring.Size<VIPSystem>("tm_vipNames", 1);
 			Wiring.Size<InventorySystem>("itemSlots", 6);
 			Wiring.Size<FurnishingItemPanel_Controller>("btn", 3, typeof(FurnishingItemPanel_Button));
 			Wiring.Size<StaffBookController>("staffSelections", 2);
@@ -107,7 +122,7 @@ namespace Host
 				Wiring.Parts<StaffSelection>(b, typeof(StaffSelectionBtn));
 			}
 			Wiring.Size<ProductBookController>("productSelection", 4, typeof(ProductBookSelectionInfo), typeof(ProductBookSelectionBtn));
-			Wiring.Size<ProductBookController>("categorySelection", 2, typeof(ProductBookCategoryTitle), typeof(Renderer));
+			Wiring.Size<ProductBookController>("categorySelection", 2, typeof(ProductBookCategoryTitle), typeof(ProductBookPageBtn));
 			Wiring.Size<ProductBookController>("selectedCategoryMat", 2);
 			Wiring.Size<ProductBookController>("unselectedCategoryMat", 2);
 			Wiring.Parts<ProductBookController>("previousPage", typeof(ProductBookBtn));
@@ -118,10 +133,16 @@ namespace Host
 			Wiring.Size<VIPDialogController>("vipSelectionBtn", 3, typeof(VIPDialogSelectionBtn));
 			Wiring.Parts<VIPDialogController>("prevPageBtn", typeof(VIPDIalogBtn));
 			Wiring.Parts<VIPDialogController>("nextPageBtn", typeof(VIPDIalogBtn));
+			foreach (string bar in new[] { "expBar", "tipsBar", "customerFreqBar", "refillFoodBar", "eatingSpeedBar" }) {
+				Wiring.Parts<VIPInfoController>(bar, typeof(VIPInfoDisplay));
+			}
+			Wiring.Parts<VIPInfoDisplay>("theDisplayValueText", typeof(Renderer));
+			Wiring.Size<VIPInfoController>("genInfoPos", 5);
+			Wiring.Parts<EnvironmentBonusSystem>("giftObj", typeof(EnvironmentBonusActiveBtn));
+			Wiring.Unset<EnvironmentBonusSystem>("particleObj");
 			Wiring.Parts<NewsSystem>("prevPageBtn", typeof(NewsBtn));
 			Wiring.Parts<NewsSystem>("nextPageBtn", typeof(NewsBtn));
 			Wiring.Parts<NewsSystem>("goToTargetPageBtn", typeof(NewsBtn));
-			Wiring.Size<QuestDialogViewController>("displayQuestBar", 3);
 			foreach (string cell in new[] { "p_grid1", "p_grid2", "p_gridWall" }) {
 				Wiring.Parts<GridSystem>(cell, typeof(Renderer));
 			}
@@ -148,6 +169,7 @@ namespace Host
 			PathGrid(store, "PathGrid_Facility", true);
 			store.ta_defaultStoreData = Resources.Load("XML/DefaultStoreData") as TextAsset;
 			FurnishingSystem furnishing = store.furnishingSystem = Find<FurnishingSystem>();
+			furnishing.layerMask = ~(1 << UiLayer);
 			store.customerGenerator = Find<InstanceGenerator>();
 			store.customerGenerator.p_instances = new[] { (GameObject)Resources.Load("prefabs/customer") };
 			furnishing.gridSystems = new[] { "Ground", "Wall", "Tile" }.Select(id => Grid(furnishing, id)).ToList();
@@ -178,7 +200,23 @@ namespace Host
 			productBook.productBook = Wiring.Child<Transform>(productBook.gameObject, "productBook").gameObject;
 			productBook.tweenElement = new TweenElement { mainObject = productBook.productBook };
 			Find<ProductSystem>().productBookController = productBook;
+			Find<QuestSystem>().activeQuestGroups = new[] { new[] { "Cooking", "Goal" }, new[] { "Buying", "Misc" }, new[] { "Staff", "Staff2", "Staff3" } }
+				.Select((types, i) => new QuestGroup { ID = "group" + i, questTypes = types.ToList() }).ToArray();
+			foreach (Vector3 point in new[] { new Vector3(2f, 0f, 2f), new Vector3(-2f, 0f, 3f) }) {
+				Wiring.Child<EventPoint>(store.gameObject, "eventPoint").transform.position = point;
+			}
 			Find<EnviromentSystem>().growPlaces = new[] { Wiring.Child<Transform>(Find<EnviromentSystem>().gameObject, "growPlace_0") };
+			// The street outside the café: a sidewalk the passers-by walk (turning at its corner) and a road for the cars.
+			EnviromentMovingObjSystem traffic = Find<EnviromentMovingObjSystem>();
+			MovingPath Street (string name, params float[] xz) => new MovingPath { movingPath = Enumerable.Range(0, xz.Length / 2).Select(i => {
+				Transform point = Wiring.Child<Transform>(traffic.gameObject, name + i);
+				point.position = new Vector3(xz[2 * i], 0f, xz[2 * i + 1]);
+				return point.gameObject;
+			}).ToArray() };
+			traffic.peoplePaths = new[] { Street("peoplePath", -10f, -4f, 6f, -4f, 6f, -8f) };
+			traffic.carPaths = new[] { Street("carPath", -14f, -10f, 14f, -10f) };
+			traffic.people = new[] { (GameObject)Resources.Load("prefabs/environment/people") };
+			Find<EnviromentCarGenerator>().car = new[] { (GameObject)Resources.Load("prefabs/environment/car") };
 			Wiring.Child<TextMesh>(Find<ToastController>().toastObject = Wiring.Child<Transform>(Find<ToastController>().gameObject, "toastObject").gameObject, "text");
 			GameObject dialogs = new GameObject("Dialogs");
 			GameDialogPanel[] panels = Enum.GetValues(typeof(GameDialogPanelType)).Cast<GameDialogPanelType>().Select(t => Dialog(dialogs, t)).ToArray();
@@ -196,6 +234,7 @@ namespace Host
 			ManagePanel<ProductCounterManagePanel, ProductCounterManagePanel_Button, ProductCounterManagePanel_Button.ManageType>(dialogs, "ProductPoolManagement",
 				p => p.panelType = ProductCounterManageType.ProductPoolManagement, (b, t) => b.manageType = t,
 				ProductCounterManagePanel_Button.ManageType.ClearCounter, ProductCounterManagePanel_Button.ManageType.Quit);
+			Find<VIPDialogController>().vipInfoController.transform.parent = panels.First(p => p.panelType == GameDialogPanelType.VIPInfoDialog).contentContainer.transform;
 			Books(productBook);
 			foreach (GameDialogPanel panel in panels) {
 				Into(panel.contentContainer, panel.transform);
@@ -264,8 +303,18 @@ namespace Host
 			}
 			view.btn_design = buttons[GameViewBtnType.DesignMenu].renderer;
 			view.btn_news = buttons[GameViewBtnType.News].renderer;
+			foreach (string t in new[] { "tutorBtnA", "tutorBtnB", "tutorBtnC", "tutorBtnD" }) {
+				typeof(GameView).GetField(t).SetValue(view, Resources.Load("prefabs/Tutor/StaffMenu" + t));
+			}
 			Wiring.Fill(view.gameObject);
-			GameObject[] shown = { top, bottom, buttons[GameViewBtnType.VIP_OK], null, null, null, view.photoTopFrame, view.photoBotFrame,
+			GameObject photo = Wiring.Child<Transform>(view.gameObject, "photoPanel").gameObject;
+			foreach (PhotoBtn.BtnType t in Enum.GetValues(typeof(PhotoBtn.BtnType))) {
+				PhotoBtn btn = Button<PhotoBtn>(photo, "Photo/" + t);
+				btn.btnType = t;
+				btn.photoSystem = Find<PhotoTakingAndUploadSystem>();
+			}
+			photo.SetActiveRecursively(false);
+			GameObject[] shown = { top, bottom, buttons[GameViewBtnType.VIP_OK], null, null, photo, view.photoTopFrame, view.photoBotFrame,
 				view.homeBtn, view.gui3d_neighbourSandclock.gameObject, view.neighbourBtn };
 			for (int i = 0; i < shown.Length; i++) {
 				if (shown[i] != null) {
@@ -308,17 +357,47 @@ namespace Host
 				case GameDialogPanelType.ProductLevelUpDialog:
 					panel.gameObject.AddComponent<ProductLevelUpDialog>();
 					break;
+				case GameDialogPanelType.MainMenuDialog:
+					Button<MainMenuBtn>(content, type + "/Options");
+					Button<MainMenuBtn>(content, type + "/VIPGallery").toVIPGallery = true;
+					break;
+				case GameDialogPanelType.OptionsDialog:
+					foreach (OptionsBtnType option in Enum.GetValues(typeof(OptionsBtnType))) {
+						Button<OptionsBtn>(content, type + "/" + option).optionsBtnType = option;
+					}
+					break;
 				case GameDialogPanelType.QuestDialog:
 					Button<QuestBtn>(content, type + "/Refresh").questBtnType = QuestBtnType.RefreshQuest;
+					Find<QuestDialogViewController>().displayQuestBar = Enumerable.Range(0, 3).Select(i => Wiring.Child<QuestViewController>(content, "displayQuestBar" + i)).ToList();
 					break;
 				case GameDialogPanelType.QuestCompleteDialog:
 					Find<QuestDialogViewController>().displayCompleteQuest = Wiring.Child<QuestViewController>(content, "displayCompleteQuest");
+					break;
+				case GameDialogPanelType.VIPInfoDialog:
+					Button<VIPDIalogBtn>(content, "VIP/InfoPageClose").vipDialogBtn = VIPDialogBtnType.InfoPageClose;
+					break;
+				case GameDialogPanelType.VIPSelectionDialog:
+					Button<VIPDIalogBtn>(content, "VIP/SelectionPageClose").vipDialogBtn = VIPDialogBtnType.SelectionPageClose;
 					break;
 				case GameDialogPanelType.SalesTutor:
 					content.AddComponent<SalesTutorDialogInfo>();
 					break;
 				case GameDialogPanelType.NotEnoughCoinsDialog:
 					Button<ConvertGameCoinsBtn>(content, type + "/Convert").convertGameCoinsBtnType = ConvertGameCoinsBtnType.CustomPack;
+					break;
+				case GameDialogPanelType.ConventCoinsDialog:
+				case GameDialogPanelType.ConvertCoinsDialog_Kindle:
+					for (int i = 0; i < 6; i++) {
+						Button<ConvertGameCoinsBtn>(content, type + "/Pack" + i).convertGameCoinsBtnType = (ConvertGameCoinsBtnType)i;
+					}
+					break;
+				case GameDialogPanelType.PurchaseDialog:
+				case GameDialogPanelType.AndroidOfferWall:
+					foreach (PurchaseBtnType b in Enum.GetValues(typeof(PurchaseBtnType))) {
+						if ((type == GameDialogPanelType.PurchaseDialog) == (b < PurchaseBtnType.Offer1)) {
+							Button<PurchaseBtn>(content, type + "/" + b).purchaseBtnType = b;
+						}
+					}
 					break;
 				case GameDialogPanelType.ExpendAreaDialog:
 					ExpandAreaDialogController area = content.AddComponent<ExpandAreaDialogController>();
@@ -347,6 +426,10 @@ namespace Host
 					btn.GetComponent<StaffSelectionBtn>().staffSelectionBtnType = type;
 					btn.name = "Staff" + i + "/" + type;
 				}
+				// A button's price and currency icons are shown and hidden with it.
+				Into(card.hireBtn, card.hirePriceText.transform, card.hireByCoinIcon.transform, card.hireByPCoinIcon.transform);
+				Into(card.trainBtn, card.trainPriceText.transform, card.trainByCoinIcon.transform, card.trainByPCoinIcon.transform);
+				Into(card.refillPowerBtn, card.refillPriceText.transform, card.recoverByCoinIcon.transform, card.recoverByPCoinIcon.transform);
 			}
 
 			Into(productBook.productBook, productBook.transform);
@@ -363,6 +446,11 @@ namespace Host
 			for (int i = 0; i < productBook.productSelection.Length; i++) {
 				productBook.productSelection[i].name = "ProductBook/Product" + i;
 			}
+			for (int i = 0; i < productBook.categorySelection.Length; i++) {
+				productBook.categorySelection[i].GetComponent<ProductBookPageBtn>().page = i;
+				productBook.categorySelection[i].name = "ProductBook/Category" + i;
+			}
+			Button<OpenProductBookBtn>(productBook.gameObject, "OpenProductBook").productBookType = "Book_Stove";
 			productBook.productBook.SetActiveRecursively(false);
 
 			InventorySystem inventory = Find<InventorySystem>();
@@ -399,7 +487,9 @@ namespace Host
 			typeof(TPanel).GetField("contentContainer").SetValue(panel, content);
 			typeof(TPanel).GetField("tweenElement").SetValue(panel, new TweenElement { mainObject = content });
 			foreach (TType t in buttons) {
-				setButton(Button<TButton>(content, name + "/" + t), t);
+				TButton button = Button<TButton>(content, name + "/" + t);
+				setButton(button, t);
+				Wiring.Fill(button.gameObject);
 			}
 			Wiring.Fill(panel.gameObject);
 			Into(content, panel.transform);
@@ -454,6 +544,8 @@ namespace Host
 		{
 			GridSystem grid = Wiring.Child<GridSystem>(furnishing.gameObject, "GridSystem_" + id);
 			grid.ID = id;
+			// Walls and wall decorations stand only on the edge cells.
+			grid.autoGenUnavailableGridsMode = id == "Wall" ? GridSystem.AutoGenerateUnavailableGridsMode.CenterGrids : GridSystem.AutoGenerateUnavailableGridsMode.None;
 			return grid;
 		}
 	}

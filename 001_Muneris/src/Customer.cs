@@ -131,6 +131,9 @@ public class Customer : MonoBehaviour {
 		if(OnCustomerFoundASeat != null){
 			OnCustomerFoundASeat(this);
 		}
+		if(TutorSystem.checkNeedTutor(9)){
+			TutorSystem.FinishedTutorStep(9);
+		}
 		
 		state = CustomerState.GoToChair;
 		if(chair.getAvailableEntrancePoints().Count > 0){
@@ -185,6 +188,9 @@ public class Customer : MonoBehaviour {
 		
 		if(OnCustomerPaid != null){
 			OnCustomerPaid(this);
+		}
+		if(TutorSystem.checkNeedTutor(10)){
+			TutorSystem.FinishedTutorStep(10);
 		}
 		setEmotion(EmotionType.Happy);
 		

@@ -481,6 +481,7 @@ public class GameController : MonoBehaviour {
     void onFinishConvertCurrency() {
         GameData.CurrentPlayerData.basicCoins = CurrencyController.PlayerOwnedCurrency[CurrencyType.BasicCoin];
         GameData.CurrentPlayerData.premiumCoins = CurrencyController.PlayerOwnedCurrency[CurrencyType.PremiumCoin];
+        SavePlayerData();
     }
 
 	void alertButtonClickedEvent(string n)
@@ -1101,8 +1102,7 @@ public class GameController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The view is refreshed in both branches; saved balances are only updated later, through
-	/// onFinishConvertCurrency.
+	/// The view is refreshed in both branches; the balances are saved through onFinishConvertCurrency.
 	/// </summary>
 	public static void ConvertCoins(int amount)
 	{
@@ -1207,10 +1207,10 @@ public class GameController : MonoBehaviour {
 	public static void ShowManagePanel(GameDialogPanelType gdpt, string msg, string msg2, DialogInfo.EmptyDelegate yesAction,
 	                                   DialogInfo.EmptyDelegate noAction)
 	{
-		// Both delegates are appended to yesAction and never removed, so handlers accumulate
-		// across repeated calls on the same panel.
+		// The delegates are appended; they are removed only by a Yes or No click, so a panel
+		// closed otherwise keeps them for its next showing.
 		ManagePanelMaps[gdpt].dialogInfo.yesAction += yesAction;
-		ManagePanelMaps[gdpt].dialogInfo.yesAction += noAction;
+		ManagePanelMaps[gdpt].dialogInfo.noAction += noAction;
 		ShowManagePanel(gdpt, 0, msg, msg2, TweeningType.Hide);
 	}
 

@@ -38,6 +38,9 @@ public class InteractiveEventSystem : MonoBehaviour {
 		if (_activeEvent != null || !GameData.IsHostPlayer || GameController.State != GameState.InProgress ||
 		    Store.CurrentStore == null || Store.CurrentStore.state != StoreState.Running)
 			return;
+		// Steps 9 and 10 are the first customer's visit (Customer finishes them): one is let in while none is there.
+		if ((TutorSystem.checkNeedTutor(9) || TutorSystem.checkNeedTutor(10)) && Store.CurrentStore.customers.Count == 0)
+			Store.CurrentStore.addCustomer();
 		// The tutorial's step 11 is the first event; otherwise events wait for the end of the tutorial.
 		if (!TutorSystem.FinishedAllTutor() && !TutorSystem.checkNeedTutor(11))
 			return;

@@ -10,4 +10,17 @@ public class MainMenuController : MonoBehaviour
 	{
 		GameController.ShowManagePanel(GameDialogPanelType.MainMenuDialog, TweeningType.Scale);
 	}
+
+	public static void OpenVIPGallery()
+	{
+		GameController.CloseManagePanel(GameDialogPanelType.MainMenuDialog);
+		VIPDialogController.InitVipDialog();
+	}
+
+	public static void OpenOptionsPage()
+	{
+		AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
+		GameController.CloseManagePanel(GameDialogPanelType.MainMenuDialog);
+		GameController.ShowManagePanel(GameDialogPanelType.OptionsDialog, TweeningType.Scale);
+	}
 }

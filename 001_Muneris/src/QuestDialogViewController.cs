@@ -100,6 +100,10 @@ public class QuestDialogViewController : MonoBehaviour
 	{
 		switch(qbt)
 		{
+		case QuestBtnType.OpenQuestDialog:
+			openQuestDialog();
+			break;
+		
 		case QuestBtnType.CloseQuestDialog:
 			closeQuestDialog();
 			break;

@@ -11,11 +11,13 @@ using System.Text.Json;
 /// Form fields: method = getvalue | setvalue, data = {"udid","appid","ver","key"[,"value"]}. Values are
 /// kept per app, udid and key (the neighbour registry is the udid "NeighbourShop"). Answers:
 /// {"result":"success"[,"data":value]} or {"result":"failure","reason":...}. A request without a
-/// form (the game's reachability check) gets a plain success.
+/// form (the game's reachability check) gets a plain success. The stand-in has few players, so an empty
+/// neighbour slot answers the café registered first (a real server's 71 slots are all taken).
 /// </summary>
 public static class SaveServer
 {
 	static readonly ConcurrentDictionary<string, string> _values = new ConcurrentDictionary<string, string>();
+	static readonly ConcurrentDictionary<string, string> _firstNeighbour = new ConcurrentDictionary<string, string>();
 	static HttpListener _listener;
 
 	public static void Main(string[] args)
@@ -41,6 +43,7 @@ public static class SaveServer
 		_listener.Close();
 		_listener = null;
 		_values.Clear();
+		_firstNeighbour.Clear();
 	}
 
 	static void onContext(IAsyncResult ar)
@@ -76,10 +79,11 @@ public static class SaveServer
 		switch (form["method"])
 		{
 			case "getvalue":
-				return _values.TryGetValue(id, out string value) ? reply("success", "data", value) : reply("failure", "reason", "no value for key " + data["key"]);
+				return _values.TryGetValue(id, out string value) || data["udid"] == "NeighbourShop" && _firstNeighbour.TryGetValue(data["appid"], out value) ? reply("success", "data", value) : reply("failure", "reason", "no value for key " + data["key"]);
 			case "setvalue":
 				if (!data.ContainsKey("value")) return reply("failure", "reason", "value is required");
 				_values[id] = data["value"];
+				if (data["udid"] == "NeighbourShop") _firstNeighbour.TryAdd(data["appid"], data["value"]);
 				return reply("success", null, null);
 			default:
 				return reply("failure", "reason", "unknown method " + form["method"]);

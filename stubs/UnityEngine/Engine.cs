@@ -18,6 +18,7 @@ namespace UnityEngine
 		public static RuntimePlatform Platform = RuntimePlatform.WindowsEditor;
 		public static Touch[] Touches = new Touch[0];
 		public static bool QuitRequested;
+		public static KeyCode KeyUp;	// the key released this frame (the host's back key)
 		// Exceptions thrown by game code during messages; logged and kept going, as Unity does.
 		public static readonly List<Exception> Errors = new List<Exception>();
 

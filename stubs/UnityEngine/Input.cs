@@ -22,7 +22,7 @@ namespace UnityEngine
 		public static int touchCount { get { return Engine.Touches.Length; } }
 		public static Touch GetTouch(int index) { return Engine.Touches[index]; }
 		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.LandscapeLeft; } }
-		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static bool GetKeyUp(KeyCode key) { return key == Engine.KeyUp; }
 	}
 
 	public static class Physics

@@ -33,7 +33,7 @@ namespace Game.Tests
 				Host.Options options = TestGame.NewOptions();
 				options.StartSaveServer = false;
 				options.SaveServerPort = ((IPEndPoint)silent.LocalEndpoint).Port;
-				using (Host.Game game = Host.Game.Start(options)) {
+				using (Host.Game game = TestGame.Start(options)) {
 					Engine.Run(4.8f);
 					Assert.Equal("initialization", Application.loadedLevelName);
 					Assert.True(game.RunUntilScene("store", 1f));

@@ -2,8 +2,10 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using Host;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -34,10 +36,55 @@ namespace Game.Tests
 		/// <summary>Boots into the store scene; the errors the game threw on the way fail the test.</summary>
 		public static Host.Game Boot (Options options = null)
 		{
-			Host.Game game = Host.Game.Start(options ?? NewOptions());
+			Host.Game game = Start(options ?? NewOptions());
 			Assert.True(game.RunUntilScene("store", 30f), "the store scene was not reached");
 			Assert.Empty(Engine.Errors);
 			return game;
+		}
+
+		/// <summary>Starts the game as the host does.</summary>
+		public static Host.Game Start (Options options)
+		{
+			// A second game in one process: the last store's controller still listens to the static events and the
+			// systems keep their statics, so it leaves the store as the game does before it loads another one.
+			// Design mode is left first as the player would, or the furnishing keeps its listeners to the static events.
+			if (Object.FindObjectOfType<GameController>() != null) {
+				if (GameController.State == GameState.InInventory) {
+					InventorySystem.CloseInventory();
+				}
+				typeof(GameController).GetMethod("ResetGameData", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			}
+			// The purchase manager lives on across scenes, so only a new process drops its billing and offer-wall listeners.
+			PurchaseManager purchases = Object.FindObjectOfType<PurchaseManager>();
+			foreach (string remove in purchases != null ? new[] { "removeStoreKitListener", "removeW3iListeners", "removeTapjoyListeners" } : new string[0]) {
+				typeof(PurchaseManager).GetMethod(remove, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(purchases, null);
+			}
+			// A new player's timed rewards start as the static list the game keeps, which a fresh process has empty.
+			GameData.TimedRewardDatas.Clear();
+			return Host.Game.Start(options);
+		}
+
+		/// <summary>Boots and finishes the tutorial as a player who has played it would have.</summary>
+		public static Host.Game BootPastTutorial (Options options = null)
+		{
+			Host.Game game = Boot(options);
+			for (int step = 0; step < GameData.TutorDatas.Count; step++) {
+				TutorSystem.CheckTutorFinish(step);
+				TutorSystem.FinishedTutorStep(step);
+			}
+			GameController.FinishTutorSetting();
+			Engine.Run(1f);
+			return game;
+		}
+
+		/// <summary>Carries out typed host commands, as a person would type them; returns what they printed.</summary>
+		public static string Play (Host.Game game, params string[] lines)
+		{
+			StringWriter output = new StringWriter();
+			foreach (string line in lines) {
+				game.Command(line, output);
+			}
+			return output.ToString();
 		}
 	}
 }

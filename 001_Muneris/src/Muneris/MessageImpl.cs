@@ -23,7 +23,7 @@ namespace Muneris
                 
                 // On iPhone all messages credit points; elsewhere Tapjoy point messages are
                 // skipped, and only positive points are dispatched.
-                if (Application.platform == RuntimePlatform.IPhonePlayer || messages[i].GetID() != "TAPJOY_POINTS")
+                if (Application.platform == RuntimePlatform.IPhonePlayer || !messages[i].GetID().StartsWith("TAPJOY_POINTS"))
                 {
                     int points = messages[i].GetPoints();
                     if (points > 0)

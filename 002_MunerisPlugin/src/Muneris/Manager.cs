@@ -358,7 +358,10 @@ namespace Muneris
 			if( parameters != null )
 				jsonPostData["params"] = parameters;
 			
-			string json = JsonMapper.ToJson(jsonPostData);
+			// Through a writer of its own, so the stored header (JsonData) is written as part of the object.
+			JsonWriter writer = new JsonWriter();
+			JsonMapper.ToJson(jsonPostData, writer);
+			string json = writer.ToString();
 
 			Log( "POST data is: " + json );
 			// ASCII encoding turns any non-ASCII character in the JSON into '?'.

@@ -1,0 +1,86 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Issue 11: Muneris.Manager started by the game on an iPhone build, against the Muneris server stand-in.
+	public class MunerisTests
+	{
+		private static readonly FieldInfo _alertOptions = typeof(Muneris.NativeInterface).GetField("alertOptions", BindingFlags.NonPublic | BindingFlags.Static);
+
+		/// <summary>
+		/// Forgets what earlier boots in this process left in Muneris' statics (the manager's singleton and last sync,
+		/// the alert options), as a new process would.
+		/// </summary>
+		public static void ForgetEarlierRuns ()
+		{
+			typeof(Muneris.Manager).GetField("singleton", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			typeof(Muneris.Manager).GetField("lastSync", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
+			_alertOptions.SetValue(null, null);
+		}
+
+		/// <summary>Starts an iPhone build of the App Store bundle, the server stand-in seeded before the game asks it.</summary>
+		public static Host.Game BootIPhone (string seed = null)
+		{
+			ForgetEarlierRuns();
+			Host.Options o = TestGame.NewOptions();
+			o.Bundle = "AppleAppStore";
+			o.Platform = RuntimePlatform.IPhonePlayer;
+			Host.Game game = TestGame.Start(o);
+			if (seed != null) {
+				MunerisServer.Seed(seed);
+			}
+			Assert.True(game.RunUntilScene("store", 30f));
+			return game;
+		}
+
+		[Fact]
+		public void TheManagerStartsFromItsConfigAndAsksTheServerForVersionAndMessages ()
+		{
+			using (BootIPhone()) {
+				Engine.Run(4f);
+				Assert.Contains("checkAppVersion", MunerisServer.Methods);
+				Assert.Contains("readMessages", MunerisServer.Methods);
+				Assert.Null(_alertOptions.GetValue(null));
+				Assert.Empty(Engine.Errors);
+			}
+		}
+
+		[Fact]
+		public void ACreditMessageComesBackAsPremiumCoinsWithTheBonusNotice ()
+		{
+			using (Host.Game game = BootIPhone("{\"messages\":[{\"ty\":\"c\",\"subj\":\"Gift\",\"body\":{\"credits\":10}}]}")) {
+				int before = GameData.CurrentPlayerData.premiumCoins;
+				Engine.Run(4f);
+				Assert.Equal(before + 10, GameData.CurrentPlayerData.premiumCoins);
+				Assert.Contains("You have been rewarded 10 Pet Points!", TestGame.Play(game, "show BonusNotice"));
+				Assert.Empty(Engine.Errors);
+			}
+		}
+
+		[Fact]
+		public void ACriticalVersionAnswerShowsItsAlert ()
+		{
+			using (BootIPhone("{\"version\":{\"ver\":\"2.0\",\"critical\":true}}")) {
+				Engine.Run(1f);
+				// Off Android the SDK shows no native alert; it keeps the alert open with its one option.
+				Assert.Equal(new[] { "Update Now" }, (string[])_alertOptions.GetValue(null));
+			}
+		}
+
+		[Fact]
+		public void AnalyticsEventsAreSpooledAndUploadedToTheServer ()
+		{
+			using (BootIPhone()) {
+				for (int i = 0; i < 70; i++) {
+					Muneris.Manager.LogEvent("served", new System.Collections.Generic.Dictionary<string, object> { { "n", i } });
+				}
+				// A minute since the last sync, as the upload interval wants, without running a minute of frames.
+				typeof(Muneris.Manager).GetField("lastSync", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Time.fixedTime - 60f);
+				Engine.Run(1f);
+				Assert.Contains(MunerisServer.Events, e => e.ToJsonString().Contains("served"));
+			}
+		}
+	}
+}
