@@ -365,6 +365,17 @@ namespace Host
 					foreach (OptionsBtnType option in Enum.GetValues(typeof(OptionsBtnType))) {
 						Button<OptionsBtn>(content, type + "/" + option).optionsBtnType = option;
 					}
+					Button<MainMenuBtn>(content, type + "/Facebook").toFacebookOptions = true;
+					break;
+				case GameDialogPanelType.FacebookOptionsPanel:
+					// Its Close is a FacebookOptionsBtn, in place of the dialogs' own.
+					UnityEngine.Object.DestroyImmediate(content.GetComponentsInChildren<GameDialogPanel_Button>().Last().gameObject);
+					TextMesh state = Wiring.Child<TextMesh>(content, type + "/State");
+					foreach (FacebookOptionsBtnType b in Enum.GetValues(typeof(FacebookOptionsBtnType))) {
+						FacebookOptionsBtn btn = Button<FacebookOptionsBtn>(content, type + "/" + b);
+						btn.facebookOptionsBtnType = b;
+						btn.tm_state = state;
+					}
 					break;
 				case GameDialogPanelType.QuestDialog:
 					Button<QuestBtn>(content, type + "/Refresh").questBtnType = QuestBtnType.RefreshQuest;

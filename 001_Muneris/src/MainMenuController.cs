@@ -23,4 +23,11 @@ public class MainMenuController : MonoBehaviour
 		GameController.CloseManagePanel(GameDialogPanelType.MainMenuDialog);
 		GameController.ShowManagePanel(GameDialogPanelType.OptionsDialog, TweeningType.Scale);
 	}
+
+	public static void OpenFacebookOptions()
+	{
+		AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
+		GameController.CloseManagePanel(GameDialogPanelType.OptionsDialog);
+		GameController.ShowManagePanel(GameDialogPanelType.FacebookOptionsPanel, TweeningType.Scale);
+	}
 }

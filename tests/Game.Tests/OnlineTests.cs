@@ -206,5 +206,19 @@ namespace Game.Tests
 				Assert.True(GameData.CurrentPlayerData.lastLogoutTime > TimeManager.GetCurrentDateTime().AddSeconds(-1));
 			}
 		}
+
+		[Fact]
+		public void FacebookOptionsShowNotSignedInAndARefusedLoginStaysSo ()
+		{
+			using (Host.Game game = TestGame.Boot()) {
+				string opened = TestGame.Play(game, "tap MainMenu", "tap MainMenuDialog/Options", "tap OptionsDialog/Facebook", "show FacebookOptionsPanel");
+				Assert.Contains("State: Not signed in to Facebook", opened);
+				string refused = TestGame.Play(game, "tap FacebookOptionsPanel/Login", "show FacebookOptionsPanel", "show ToastController");
+				Assert.Contains("State: Not signed in to Facebook", refused);
+				Assert.Contains("Cannot connect to Facebook", refused);
+				TestGame.Play(game, "tap FacebookOptionsPanel/Close");
+				Assert.Null(GameObject.Find("FacebookOptionsPanel/Close"));
+			}
+		}
 	}
 }

@@ -1,3 +1,4 @@
+// Stand-in for the Muneris Moreapps ad plug-in (an ad service): nothing to show, so every request fails at once.
 using Muneris;
 
 namespace MunerisPlugin
