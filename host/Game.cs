@@ -68,6 +68,7 @@ namespace Host
 					break;
 				case "tap":
 				case "drag":
+				case "hold":
 					GameObject go = FindActive(w[1]);
 					if (go == null) {
 						output.WriteLine("no object named " + w[1]);
@@ -75,6 +76,8 @@ namespace Host
 					}
 					if (w[0] == "tap") {
 						Tap(go);
+					} else if (w[0] == "hold") {
+						Hold(go, float.Parse(w[2], CultureInfo.InvariantCulture));
 					} else {
 						Drag(go, new Vector3(float.Parse(w[2], CultureInfo.InvariantCulture), 0f, float.Parse(w[3], CultureInfo.InvariantCulture)));
 					}
@@ -104,6 +107,18 @@ namespace Host
 		{
 			Engine.PointAt(go, go.transform.position);
 			Touch(TouchPhase.Began);
+			Touch(TouchPhase.Ended);
+			Release();
+		}
+
+		/// <summary>Puts a finger on go and keeps it there that much game time before lifting it.</summary>
+		public void Hold (GameObject go, float seconds)
+		{
+			Engine.PointAt(go, go.transform.position);
+			Touch(TouchPhase.Began);
+			for (float end = Time.time + seconds; Time.time < end; ) {
+				Touch(TouchPhase.Stationary);
+			}
 			Touch(TouchPhase.Ended);
 			Release();
 		}

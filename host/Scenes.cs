@@ -366,6 +366,8 @@ namespace Host
 						Button<OptionsBtn>(content, type + "/" + option).optionsBtnType = option;
 					}
 					Button<MainMenuBtn>(content, type + "/Facebook").toFacebookOptions = true;
+					VersionUDIDSwitcher version = Button<VersionUDIDSwitcher>(content, type + "/Version");
+					version.tm_version = version.gameObject.AddComponent<TextMesh>();
 					break;
 				case GameDialogPanelType.FacebookOptionsPanel:
 					// Its Close is a FacebookOptionsBtn, in place of the dialogs' own.

@@ -220,5 +220,19 @@ namespace Game.Tests
 				Assert.Null(GameObject.Find("FacebookOptionsPanel/Close"));
 			}
 		}
+
+		[Fact]
+		public void HoldingTheVersionThreeSecondsTogglesTheSupportCodeAndAShortHoldDoesNot ()
+		{
+			Host.Options options = TestGame.NewOptions();
+			options.Bundle = "GooglePlayAndroid";
+			options.Platform = RuntimePlatform.Android;
+			using (Host.Game game = TestGame.Boot(options)) {
+				TestGame.Play(game, "tap MainMenu", "tap MainMenuDialog/Options");
+				string code = TestGame.Play(game, "hold OptionsDialog/Version 3.2", "hold OptionsDialog/Version 1", "show OptionsDialog/Version");
+				Assert.Contains("Version: " + SecurityUtils.Encrypt(SystemInfo.deviceUniqueIdentifier), code);
+				Assert.Contains("Version: v1.0", TestGame.Play(game, "hold OptionsDialog/Version 3.2", "show OptionsDialog/Version"));
+			}
+		}
 	}
 }
