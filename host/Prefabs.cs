@@ -78,8 +78,6 @@ namespace Host
 			}
 			if (go.GetComponent<Table>() != null || go.GetComponent<ProductCounter>() != null || go.GetComponent<ProductCreator>() != null) {
 				Wiring.Child<AttachPoint>(go, "attachPoint");
-			}
-			if (go.GetComponent<Table>() != null || go.GetComponent<ProductCounter>() != null || go.GetComponent<ProductCreator>() != null) {
 				PathColliderAdapter obstacle = Wiring.Child<PathColliderAdapter>(go, "obstacle");
 				obstacle.gameObject.AddComponent<BoxCollider>();
 			}
@@ -97,9 +95,6 @@ namespace Host
 			if (coin != null) {
 				coin.coinAmount = go.name == "pcoins" ? 1 : 5;
 				coin.rewardType = go.name.StartsWith("garbages") ? RewardType.Offline : RewardType.Online;
-			}
-			if (go.name.StartsWith("garbages_", StringComparison.Ordinal)) {
-				go.GetComponent<CoinsReward>().rewardType = RewardType.Offline;
 			}
 			EnviromentCarInfo car = go.GetComponent<EnviromentCarInfo>();
 			if (car != null) {

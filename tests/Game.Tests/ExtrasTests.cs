@@ -9,17 +9,12 @@ namespace Game.Tests
 	// Issue 9, second half: VIP gallery, rewards, feature trials, interactive events, photo mode.
 	public class ExtrasTests
 	{
-		private static bool Shown (GameDialogPanelType type)
-		{
-			return GameController.ManagePanelMaps[type].contentContainer.active;
-		}
-
 		[Fact]
 		public void TheVipGalleryOpensAGuestsPageAndClosesBackToTheMainMenu ()
 		{
 			using (Host.Game game = TestGame.BootPastTutorial()) {
 				TestGame.Play(game, "tap MainMenu", "tap MainMenuDialog/VIPGallery");
-				Assert.False(Shown(GameDialogPanelType.MainMenuDialog));
+				Assert.False(TestGame.Shown(GameDialogPanelType.MainMenuDialog));
 				VIPDialogController vip = UnityEngine.Object.FindObjectOfType<VIPDialogController>();
 				Assert.True(vip.vipSelectionBtn[0].GetComponent<VIPDialogSelectionBtn>().lockIcon.active);
 				Assert.False(vip.vipSelectionBtn[2].active);
@@ -27,10 +22,10 @@ namespace Game.Tests
 				Assert.Contains("vipName: Duchess Cat", page);
 				Assert.Contains("+50%", page);
 				TestGame.Play(game, "tap VIP/InfoPageClose");
-				Assert.True(Shown(GameDialogPanelType.VIPSelectionDialog));
-				Assert.False(Shown(GameDialogPanelType.VIPInfoDialog));
+				Assert.True(TestGame.Shown(GameDialogPanelType.VIPSelectionDialog));
+				Assert.False(TestGame.Shown(GameDialogPanelType.VIPInfoDialog));
 				TestGame.Play(game, "tap VIP/SelectionPageClose");
-				Assert.True(Shown(GameDialogPanelType.MainMenuDialog));
+				Assert.True(TestGame.Shown(GameDialogPanelType.MainMenuDialog));
 				Assert.Empty(Engine.Errors);
 			}
 		}
@@ -106,7 +101,7 @@ namespace Game.Tests
 						TestGame.Play(game, "tap SalesTutor/Close");
 					}
 				}
-				Assert.False(Shown(GameDialogPanelType.SalesTutor));
+				Assert.False(TestGame.Shown(GameDialogPanelType.SalesTutor));
 				Assert.True(File.Exists(CrossPlatformManager.DocumentRoot() + "FeatureTrials_versioned.xml"));
 				Assert.False(InventorySystem.HaveStoreItem("3_53_0"));
 				Assert.Empty(Engine.Errors);
@@ -125,7 +120,7 @@ namespace Game.Tests
 				InventorySystem.GiftItem("3_52_0", 1);
 				CoinsRewardCreator.CreateRewardCoin(new Vector3(2f, 0f, 2f), RewardType.Online, null);
 				Engine.Run(0.5f);
-				Assert.False(Shown(GameDialogPanelType.SalesTutor));
+				Assert.False(TestGame.Shown(GameDialogPanelType.SalesTutor));
 				InventorySystem.ReleaseStoreItem("3", "52_0");
 				CoinsRewardCreator.CreateRewardCoin(new Vector3(2f, 0f, 2f), RewardType.Online, null);
 				Assert.Contains("Try the Coin Robot", TestGame.Play(game, "wait 0.5", "show SalesTutor"));
@@ -163,12 +158,12 @@ namespace Game.Tests
 
 				GameController.GainExp(1000);
 				Engine.Run(0.5f);
-				Assert.False(Shown(GameDialogPanelType.LevelUpDialog));
+				Assert.False(TestGame.Shown(GameDialogPanelType.LevelUpDialog));
 				TestGame.Play(game, "tap Photo/Close");
 				Assert.False(GameController.IsInPhotoMode);
 				Assert.Null(Host.Game.FindActive("Photo/Close"));
 				Assert.Contains("tm_lv", TestGame.Play(game, "show statsDisplay"));
-				Assert.True(Shown(GameDialogPanelType.LevelUpDialog));
+				Assert.True(TestGame.Shown(GameDialogPanelType.LevelUpDialog));
 				Assert.Empty(Engine.Errors);
 			}
 		}

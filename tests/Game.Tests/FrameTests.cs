@@ -7,11 +7,6 @@ namespace Game.Tests
 	// Issue 4: the store scene's frame: HUD, dialogs, options, touch input, camera, sound.
 	public class FrameTests
 	{
-		private static bool IsOpen (GameDialogPanelType type)
-		{
-			return GameController.ManagePanelMaps[type].contentContainer.active;
-		}
-
 		[Fact]
 		public void TheHudShowsThePlayersCoinsPremiumCoinsAndLevel ()
 		{
@@ -34,20 +29,20 @@ namespace Game.Tests
 				foreach (var (tap, dialog) in new[] { ("MainMenu", GameDialogPanelType.MainMenuDialog), ("MainMenuDialog/Options", GameDialogPanelType.OptionsDialog),
 					("News", GameDialogPanelType.NewsDialog), ("Quest", GameDialogPanelType.QuestDialog) }) {
 					TestGame.Play(game, "tap " + tap);
-					Assert.True(IsOpen(dialog), tap + " did not open " + dialog);
+					Assert.True(TestGame.Shown(dialog), tap + " did not open " + dialog);
 					if (dialog != GameDialogPanelType.MainMenuDialog) {
 						Assert.Equal("", TestGame.Play(game, "tap " + dialog + "/Close"));
-						Assert.False(IsOpen(dialog));
+						Assert.False(TestGame.Shown(dialog));
 					}
 				}
-				Assert.False(IsOpen(GameDialogPanelType.MainMenuDialog));
+				Assert.False(TestGame.Shown(GameDialogPanelType.MainMenuDialog));
 				// A scale tween pops the menu up from its small size; closing by tween hides it when the tween completes.
 				TestGame.Play(game, "tap MainMenu");
 				Assert.True(GameController.ManagePanelMaps[GameDialogPanelType.MainMenuDialog].contentContainer.transform.localScale.x > 0.5f);
 				GameController.CloseManagePanel(GameDialogPanelType.MainMenuDialog, TweeningType.Scale);
-				Assert.True(IsOpen(GameDialogPanelType.MainMenuDialog));
+				Assert.True(TestGame.Shown(GameDialogPanelType.MainMenuDialog));
 				TestGame.Play(game, "wait 0.5");
-				Assert.False(IsOpen(GameDialogPanelType.MainMenuDialog));
+				Assert.False(TestGame.Shown(GameDialogPanelType.MainMenuDialog));
 				Assert.Empty(Engine.Errors);
 			}
 		}
@@ -86,12 +81,12 @@ namespace Game.Tests
 			using (Host.Game game = TestGame.BootPastTutorial()) {
 				GameController.AddCoins(CurrencyType.BasicCoin, 1500);
 				TestGame.Play(game, "tap Quest", "tap QuestDialog/Refresh");
-				Assert.True(IsOpen(GameDialogPanelType.YesNoPanel));
+				Assert.True(TestGame.Shown(GameDialogPanelType.YesNoPanel));
 				TestGame.Play(game, "tap YesNoPanel/No");
 				Assert.Equal(2000, GameData.CurrentPlayerData.basicCoins);
 				TestGame.Play(game, "tap QuestDialog/Refresh", "tap YesNoPanel/Yes");
 				Assert.Equal(1000, GameData.CurrentPlayerData.basicCoins);
-				Assert.False(IsOpen(GameDialogPanelType.YesNoPanel));
+				Assert.False(TestGame.Shown(GameDialogPanelType.YesNoPanel));
 			}
 		}
 

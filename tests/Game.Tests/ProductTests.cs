@@ -9,7 +9,6 @@ namespace Game.Tests
 		private static ProductCreator Stove { get { return Store.CurrentStore.productCreators[0]; } }
 		private static ProductCounter Counter { get { return Object.FindObjectOfType<ProductCounter>(); } }
 		private static ProductLifeCycleState? Dish { get { return Stove.productLifeCycle ? Stove.productLifeCycle.state : (ProductLifeCycleState?)null; } }
-		private static bool Shown (GameDialogPanelType t) { return GameController.ManagePanelMaps[t].contentContainer.active; }
 
 		/// <summary>Taps the appliance again (selecting it first if needed), so it takes its action, and lets the bar fill.</summary>
 		private static void Act (Host.Game game, string name = "creator_stove")
@@ -90,7 +89,7 @@ namespace Game.Tests
 				GameController.SpendCoins(CurrencyType.BasicCoin, 495);
 				Act(game);
 				TestGame.Play(game, "tap ProductBook/Product0", "wait 1");
-				Assert.True(Shown(GameDialogPanelType.NotEnoughCoinsDialog));
+				Assert.True(TestGame.Shown(GameDialogPanelType.NotEnoughCoinsDialog));
 				Assert.Null(Dish);
 				Assert.Equal(5, GameData.CurrentPlayerData.basicCoins);
 			}
@@ -105,7 +104,7 @@ namespace Game.Tests
 				Act(game);
 				TestGame.Play(game, "tap Waiting/InstantFinishProductCreation");
 				Assert.Equal(ProductLifeCycleState.Waiting, Dish);
-				Assert.True(Shown(GameDialogPanelType.PurchaseDialog));
+				Assert.True(TestGame.Shown(GameDialogPanelType.PurchaseDialog));
 				TestGame.Play(game, "tap PurchaseDialog/Close");
 				InstantFinish(game);
 				Assert.Equal(ProductLifeCycleState.WaitCompleted, Dish);
@@ -150,7 +149,7 @@ namespace Game.Tests
 				Act(game);
 				Assert.Equal(ProductLifeCycleState.Prepared, Dish);
 				Assert.Equal(exp, GameData.CurrentPlayerData.playerExp);
-				Assert.True(Shown(GameDialogPanelType.MsgDialog2));
+				Assert.True(TestGame.Shown(GameDialogPanelType.MsgDialog2));
 				Assert.Empty(Engine.Errors);
 			}
 		}

@@ -77,6 +77,12 @@ namespace Game.Tests
 			return game;
 		}
 
+		/// <summary>Whether the dialog of that type is showing.</summary>
+		public static bool Shown (GameDialogPanelType type)
+		{
+			return GameController.ManagePanelMaps[type].contentContainer.active;
+		}
+
 		/// <summary>Carries out typed host commands, as a person would type them; returns what they printed.</summary>
 		public static string Play (Host.Game game, params string[] lines)
 		{
