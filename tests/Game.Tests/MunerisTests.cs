@@ -9,21 +9,9 @@ namespace Game.Tests
 	{
 		private static readonly FieldInfo _alertOptions = typeof(Muneris.NativeInterface).GetField("alertOptions", BindingFlags.NonPublic | BindingFlags.Static);
 
-		/// <summary>
-		/// Forgets what earlier boots in this process left in Muneris' statics (the manager's singleton and last sync,
-		/// the alert options), as a new process would.
-		/// </summary>
-		public static void ForgetEarlierRuns ()
-		{
-			typeof(Muneris.Manager).GetField("singleton", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			typeof(Muneris.Manager).GetField("lastSync", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
-			_alertOptions.SetValue(null, null);
-		}
-
 		/// <summary>Starts an iPhone build of the App Store bundle, the server stand-in seeded before the game asks it.</summary>
 		public static Host.Game BootIPhone (string seed = null)
 		{
-			ForgetEarlierRuns();
 			Host.Options o = TestGame.NewOptions();
 			o.Bundle = "AppleAppStore";
 			o.Platform = RuntimePlatform.IPhonePlayer;

@@ -14,11 +14,6 @@ namespace Game.Tests
 		/// <summary>Another device (or a new process) using the first game's servers; its own saves folder unless given.</summary>
 		private static Host.Options Device (Host.Options servers, string device, string saves = null)
 		{
-			// A new process starts without the last one's sync caches and registration.
-			ServerSyncController.LocalSaves.Clear();
-			ServerSyncController.OnlineSaves.Clear();
-			ServerSyncController.FilesSavedOnline.Clear();
-			ServerSyncController.IsUDIDRegistratedToServer = false;
 			Host.Options o = TestGame.NewOptions(saves);
 			o.Device = device;
 			o.SaveServerPort = servers.SaveServerPort;

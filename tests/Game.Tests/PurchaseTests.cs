@@ -8,7 +8,6 @@ namespace Game.Tests
 	{
 		private static Host.Game Boot (string bundle = null, RuntimePlatform platform = RuntimePlatform.WindowsEditor, int premium = 0)
 		{
-			MunerisTests.ForgetEarlierRuns();
 			Host.Options o = TestGame.NewOptions();
 			o.Bundle = bundle ?? o.Bundle;
 			o.Platform = platform;

@@ -61,6 +61,15 @@ namespace Game.Tests
 			}
 			// A new player's timed rewards start as the static list the game keeps, which a fresh process has empty.
 			GameData.TimedRewardDatas.Clear();
+			// A fresh process also starts without the last one's sync caches and registration, and without the
+			// Muneris manager's singleton, last sync and open alert (nothing in the game resets these).
+			ServerSyncController.LocalSaves.Clear();
+			ServerSyncController.OnlineSaves.Clear();
+			ServerSyncController.FilesSavedOnline.Clear();
+			ServerSyncController.IsUDIDRegistratedToServer = false;
+			typeof(Muneris.Manager).GetField("singleton", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			typeof(Muneris.Manager).GetField("lastSync", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
+			typeof(Muneris.NativeInterface).GetField("alertOptions", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			return Host.Game.Start(options);
 		}
 
