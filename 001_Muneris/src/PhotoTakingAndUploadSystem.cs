@@ -13,9 +13,9 @@ public class PhotoTakingAndUploadSystem : MonoBehaviour {
 
 	public GameObject freeCamPanel;
 	public bool isFreeCamPanelActiveBeforePhotoShot;
-	public string photoCaption = "My Pet Cafe!";
+	public string photoCaption = "My café!";
 
-	private static string _PhotoFileName = "PetCafePhoto.png";
+	private static string _PhotoFileName = "CafePhoto.png";
 	private static PhotoTakingAndUploadSystem _Instance;
 
 	private bool _isTakingPhoto;

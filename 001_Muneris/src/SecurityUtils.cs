@@ -7,8 +7,8 @@ using System.Text;
 /// anything it cannot read.
 /// </summary>
 public static class SecurityUtils {
-	static readonly byte[] _key = SHA256.HashData(Encoding.UTF8.GetBytes("PetCafe.SaveKey"));
-	static readonly byte[] _iv = MD5.HashData(Encoding.UTF8.GetBytes("PetCafe.SaveIV"));
+	static readonly byte[] _key = SHA256.HashData(Encoding.UTF8.GetBytes("Cafe.SaveKey"));
+	static readonly byte[] _iv = MD5.HashData(Encoding.UTF8.GetBytes("Cafe.SaveIV"));
 
 	public static string Encrypt(string text){
 		using(Aes aes = Aes.Create()){

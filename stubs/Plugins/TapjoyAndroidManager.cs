@@ -1,4 +1,4 @@
-// Stand-in for prime31's TapjoyAndroidManager (Tapjoy point events): no offers are done here, so no points arrive unless a test calls GivePoints.
+// Stand-in for prime31's TapjoyAndroidManager (Tapjoy point events), raised by the TapjoyAndroid stand-in.
 using System;
 
 public static class TapjoyAndroidManager
@@ -6,10 +6,7 @@ public static class TapjoyAndroidManager
 	public static event Action<int> getUpdatePointsEvent;
 	public static event Action<string> getUpdatePointsFailedEvent;
 
-	/// <summary>
-	/// For tests: Tapjoy reports the player's point balance.
-	/// </summary>
-	public static void GivePoints( int points )
+	public static void UpdatePoints( int points )
 	{
 		if( getUpdatePointsEvent != null )
 			getUpdatePointsEvent( points );

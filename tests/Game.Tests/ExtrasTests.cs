@@ -152,7 +152,7 @@ namespace Game.Tests
 				Assert.Equal("", TestGame.Play(game, "show statsDisplay"));
 				TestGame.Play(game, "tap Photo/TakePhoto");
 				Assert.Contains("Photo saved!", ToastController._Instance.displayWords);
-				Assert.True(File.Exists(Path.Combine(options.Saves, "PetCafePhoto.png")));
+				Assert.True(File.Exists(Path.Combine(options.Saves, "CafePhoto.png")));
 				TestGame.Play(game, "tap Photo/Upload");
 				Assert.Contains("Cannot connect to Facebook, please try again later.", ToastController._Instance.displayWords);
 

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -68,6 +71,26 @@ namespace Game.Tests
 				typeof(Muneris.Manager).GetField("lastSync", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Time.fixedTime - 60f);
 				Engine.Run(1f);
 				Assert.Contains(MunerisServer.Events, e => e.ToJsonString().Contains("served"));
+			}
+		}
+
+		[Fact]
+		public void TheEnvarsAndFlurryPluginsRunFromTheirConfig ()
+		{
+			using (BootIPhone("{\"envars\":{\"envars\":{},\"flurry\":{},\"version\":{\"title\":\"New\"}}}")) {
+				Engine.Run(1f);
+				// The server's envars replace the bundled ones and are kept on disk.
+				Assert.Equal("New", ((LitJson.JsonData)Muneris.Manager.GetVariable("version"))["title"].ToString());
+				Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "envars.json")));
+				StringWriter log = new StringWriter();
+				TextWriter console = Console.Out;
+				Console.SetOut(log);
+				try {
+					Muneris.Manager.LogEvent("served", new Dictionary<string, object> { { "n", 1 } });
+				} finally {
+					Console.SetOut(console);
+				}
+				Assert.Contains("Flurry: served {n: 1}", log.ToString());
 			}
 		}
 	}

@@ -96,10 +96,12 @@ namespace Game.Tests
 				ConvertAndPurchaseController.ToPurchasePage();
 				TestGame.Play(game, "tap PurchaseDialog/Tapjoy", "tap AndroidOfferWall/Offer1", "tap AndroidOfferWall/Offer2", "wait 6");
 				Assert.Equal(5, GameData.CurrentPlayerData.premiumCoins);
-				TapjoyAndroidManager.GivePoints(7);
+				TapjoyAndroid.GivePoints(7);
 				W3iController.GivePoints(3);
 				PurchaseManager.CheckW3iPoint();
 				Assert.Contains("You've received 3 Pet Points!", TestGame.Play(game, "show MsgDialog"));
+				// Tapjoy's balance is asked every 10 s; the points it reports are spent, so they come once.
+				TestGame.Play(game, "wait 20");
 				AssertBalances(500, 5 + 7 + 3);
 			}
 		}

@@ -70,7 +70,10 @@ namespace Game.Tests
 			typeof(Muneris.Manager).GetField("singleton", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			typeof(Muneris.Manager).GetField("lastSync", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
 			typeof(Muneris.NativeInterface).GetField("alertOptions", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			return Host.Game.Start(options);
+			Host.Game game = Host.Game.Start(options);
+			// The Muneris saved envars sit in this game's data folder, as a fresh process reads it.
+			typeof(Muneris.Manager).GetField("envarsPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Application.persistentDataPath + "/envars.json");
+			return game;
 		}
 
 		/// <summary>Boots and finishes the tutorial as a player who has played it would have.</summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 namespace MunerisPlugin
 {
 	/// <summary>
-	/// Fetches the app's envars from the server ("getEnvars"). A reply with params replaces the
+	/// Fetches the app's envars from the server ("getEnvars"), first at start-up. A reply with params replaces the
 	/// saved copy in persistentDataPath/envars.json, which is loaded and handed to every plugin.
 	/// </summary>
 	public class Envars : EnvarsPlugin
@@ -28,7 +28,10 @@ namespace MunerisPlugin
 			}
 		}
 
-		public void Initialize(VariableProvider config) {}
+		public void Initialize(VariableProvider config)
+		{
+			GetEnvars();
+		}
 
 		public void Reconfigure(VariableProvider config) {}
 
