@@ -312,6 +312,8 @@ public class InventorySystem : MonoBehaviour {
 
 	private void selectSlot(int slot) {
 		MarketItemData mid = _pageItems[slot];
+		if (!MarketSystem.CheckProductCreatorSlot(mid.categoryIndex))
+			return;
 		if (_isMarket) {
 			if (mid.lvUnlock > GameData.CurrentPlayerData.playerLevel) {
 				ToastController.ShowToast("Unlock at Lv " + mid.lvUnlock + "!");

@@ -48,6 +48,18 @@ public class MarketSystem {
 	public static int GetItemExpGranted(string categoryIndex, string itemIndex) {
 		return InventorySystem.MarketingItemDatas[GameData.GetFullItemID(categoryIndex, itemIndex)].itemExp;
 	}
+
+	/// <summary>
+	/// A product creator takes one of the slots the player's level has unlocked; with every slot
+	/// in use the player is told so and it is refused.
+	/// </summary>
+	public static bool CheckProductCreatorSlot(string categoryIndex) {
+		if (categoryIndex != "6" || Store.GetNumActiveProductCreators() < GameData.CurrentPlayerData.ownProductCreatorSlot)
+			return true;
+
+		GameController.ShowManagePanel(GameDialogPanelType.MsgDialog2, "All your appliance slots are in use!", "Level up to unlock another slot.");
+		return false;
+	}
 #endregion
 
 

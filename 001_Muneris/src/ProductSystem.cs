@@ -219,12 +219,32 @@ public class ProductSystem : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// A dish has been served onto a counter: count it, save the counters and the count.
+	/// A dish has been served onto a counter: count it, save the counters and the count. A count
+	/// that passes the product's next level opens the product level-up dialog and pays that
+	/// level's gifts.
 	/// </summary>
 	public static void FinishProduct(string categoryIndex, string itemIndex){
+		ProductGenericData pgd = GetProductGenericData(categoryIndex, itemIndex);
+		float expPercentage;
+		int ratingNum, newRatingNum;
+		checkProductCurrentExpPercentage(pgd, out expPercentage, out ratingNum);
+		
 		CurrentProductDrillDatas[GameData.GetFullItemID(categoryIndex, itemIndex)]++;
 		SaveDrillDatas();
 		GameController.SaveProductPools();
+		
+		checkProductCurrentExpPercentage(pgd, out expPercentage, out newRatingNum);
+		if(newRatingNum > ratingNum){
+			GameController.ProductLevelUp(categoryIndex, itemIndex);
+			foreach(GiftInfo gift in _LevelUpInfos[newRatingNum].productLevelUpGift){
+				if(gift.giftType == GiftType.Coins)
+					GameController.AddCoins(CurrencyType.BasicCoin, gift.valueOfGift);
+				else if(gift.giftType == GiftType.PremiumCoins)
+					GameController.AddCoins(CurrencyType.PremiumCoin, gift.valueOfGift);
+				else if(gift.giftType == GiftType.Exp)
+					GameController.GainExp(gift.valueOfGift);
+			}
+		}
 		
 		if(OnFinishMakeProduct != null)
 			OnFinishMakeProduct(categoryIndex, itemIndex);

@@ -84,6 +84,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnApplianceBeyondTheSlotsIsRefusedUntilALevelUnlocksAnotherSlot ()
+		{
+			using (Host.Game game = Design()) {
+				TestGame.Play(game, "tap Inventory/PrevCategory", "tap Inventory/PrevCategory", "tap Inventory/Slot0", "drag Floor 1 1", "tap ExternalItem/Buy", "tap Inventory/Slot0");
+				Assert.True(TestGame.Shown(GameDialogPanelType.MsgDialog2));
+				Assert.Equal(2, Store.GetNumActiveProductCreators());
+				GameController.GainExp(80);
+				TestGame.Play(game, "tap LevelUpDialog/Ok", "tap Inventory/Slot0", "drag Floor 6 1", "tap ExternalItem/Buy");
+				Assert.Equal(3, Store.GetNumActiveProductCreators());
+			}
+		}
+
+		[Fact]
 		public void ABoughtWallOrTileReplacesTheOldOneWhichGoesToStorage ()
 		{
 			using (Host.Game game = Design()) {

@@ -155,6 +155,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARecipeServedPastItsFirstThresholdShowsItsLevelUpDialogAndPaysItsGifts ()
+		{
+			using (Host.Game game = TestGame.BootPastTutorial()) {
+				ProductSystem.CurrentProductDrillDatas["8_0"] = 2;
+				Serve(game);
+				Assert.Contains("productLevel: Lv 1", TestGame.Play(game, "show ProductLevelUpDialog"));
+				Assert.Equal((500 - 10 + 50, 5 + 5), (GameData.CurrentPlayerData.basicCoins, GameData.CurrentPlayerData.playerExp));
+				Assert.Empty(Engine.Errors);
+			}
+		}
+
+		[Fact]
 		public void CustomersTakePlatesUntilThePoolIsEmpty ()
 		{
 			using (Host.Game game = TestGame.BootPastTutorial()) {
