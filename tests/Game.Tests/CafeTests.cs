@@ -117,6 +117,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheMarketHeaderNamesEveryCategory ()
+		{
+			using (Host.Game game = TestGame.BootPastTutorial()) {
+				string shown = TestGame.Play(game, "wait 5", "tap MsgDialog/Close", "tap DesignMenu");
+				for (int i = 0; i < 8; i++) {
+					shown += TestGame.Play(game, "tap Inventory/NextCategory", "show tm_category");
+				}
+				Assert.Contains("Market: Tables", shown);
+				Assert.DoesNotMatch(@"Market: \d", shown);
+			}
+		}
+
+		[Fact]
 		public void APathBlockedFromTheDoorKeepsTheStoreClosed ()
 		{
 			using (Host.Game game = Cafe(s => {

@@ -91,13 +91,25 @@ namespace Game.Tests
 			using (Host.Game game = TestGame.BootPastTutorial()) {
 				Object.FindObjectOfType<QuestDialogViewController>().clickedBtn(QuestBtnType.OpenQuestDialog);
 				Assert.Contains("Buy a wooden chair", TestGame.Play(game, "show QuestDialog"));
-				Assert.Contains("500", TestGame.Play(game, "tap QuestDialog/Refresh", "show NotEnoughCoinsDialog"));
-				GameController.AddCoins(CurrencyType.BasicCoin, 500);
+				QuestSystem.AdvanceActiveQuestsProgressWithTargetID("Buying", "1_0", 1);
+				Assert.Equal(550, GameData.CurrentPlayerData.basicCoins);
+				Assert.True(InventorySystem.HaveStoreItem("3_0"));
+				TestGame.Play(game, "tap QuestCompleteDialog/Close", "tap QuestDialog/Refresh");
+				Assert.True(TestGame.Shown(GameDialogPanelType.NotEnoughCoinsDialog));
+				GameController.AddCoins(CurrencyType.BasicCoin, 450);
 				TestGame.Play(game, "tap NotEnoughCoinsDialog/Close", "tap QuestDialog/Refresh", "tap YesNoPanel/Yes");
 				Assert.Equal(0, GameData.CurrentPlayerData.basicCoins);
-				QuestSystem.AdvanceActiveQuestsProgressWithTargetID("Buying", "1_0", 1);
-				Assert.Equal(50, GameData.CurrentPlayerData.basicCoins);
-				Assert.True(InventorySystem.HaveStoreItem("3_0"));
+			}
+		}
+
+		[Fact]
+		public void BuyingTheChairPutsTheNextQuestInItsBar ()
+		{
+			using (Host.Game game = TestGame.BootPastTutorial()) {
+				string shown = TestGame.Play(game, "wait 5", "tap MsgDialog/Close", "tap DesignMenu", "tap Inventory/NextCategory", "tap Inventory/Slot0",
+					"drag Floor 1 1", "tap ExternalItem/Buy", "tap QuestCompleteDialog/Close", "tap Inventory/Close", "tap Quest", "show QuestDialog");
+				Assert.Contains("Pick up 3 bonus coins", shown);
+				Assert.DoesNotContain("Buy a wooden chair", shown);
 			}
 		}
 
