@@ -96,6 +96,15 @@ namespace Host
 					Engine.KeyUp = KeyCode.None;
 					Engine.Run(0.5f);
 					break;
+				case "answer":
+					// The device's alert (the EtceteraAndroid stand-in's) answered with one of its buttons.
+					if (EtceteraAndroid.LastAlert == null) {
+						output.WriteLine("no alert to answer");
+						break;
+					}
+					EtceteraAndroidManager.ClickButton(w[1]);
+					Engine.Run(0.5f);
+					break;
 				default:
 					output.WriteLine("unknown command: " + w[0]);
 					break;

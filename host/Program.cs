@@ -18,7 +18,7 @@ namespace Host
 			}
 			using (Game game = Game.Start(options)) {
 				game.RunUntilScene("store", 30f);
-				Console.WriteLine("ready: tap NAME | drag NAME X Z | hold NAME SECONDS | wait SECONDS | show [NAME] | pause | resume | back | quit");
+				Console.WriteLine("ready: tap NAME | drag NAME X Z | hold NAME SECONDS | wait SECONDS | show [NAME] | pause | resume | back | answer BUTTON | quit");
 				string line;
 				while ((line = Console.ReadLine()) != null) {
 					if (!game.Command(line, Console.Out)) {

@@ -64,7 +64,10 @@ namespace Host
 			init.pathManager_facilityCheck = new GameObject("PathManager_FacilityCheck").AddComponent<PathManagerComponent>();
 			init.gameSerializer = sync;
 			Wiring.Fill(init.gameObject);
-			IntenetAlertCloseBtn close = Wiring.Child<IntenetAlertCloseBtn>(init.internetConnectionAlert, "IntenetAlertCloseBtn");
+			// The scene's camera and the finger manager that brings a touch to the alert's close button.
+			Wiring.Root<Camera>("MainCamera").gameObject.tag = "MainCamera";
+			Wiring.Root<FingerManager>();
+			IntenetAlertCloseBtn close = Button<IntenetAlertCloseBtn>(init.internetConnectionAlert, "IntenetAlertCloseBtn");
 			close.initialization = init;
 			close.toBeClosed = init.internetConnectionAlert;
 			init.internetConnectionAlert.SetActiveRecursively(false);
@@ -111,7 +114,7 @@ namespace Host
 			Wiring.Unset<Store>("closestAvailableHostTableEntrancePoint", "storeData", "pathManager", "pathManager_facilityCheck", "zChecker", "xChecker");
 			Wiring.Size<GameView>("tweenElement", 11);
 			Wiring.Size<OptionsController>("tm_states", Enum.GetValues(typeof(OptionsBtnType)).Length);
-			Wiring.Size<RemindSystem>("remindIcons", 1);
+			Wiring.Size<RemindSystem>("remindIcons", 1, typeof(RemindBtn));
 			Wiring.Size<VIPSystem>("tm_vipNames", 1);
 			Wiring.Size<InventorySystem>("itemSlots", 6);
 			Wiring.Size<FurnishingItemPanel_Controller>("btn", 3, typeof(FurnishingItemPanel_Button));
@@ -351,7 +354,10 @@ namespace Host
 			// The dialogs' own controllers: on the panel where the game gets them by GetComponent, else in the content.
 			switch (type) {
 				case GameDialogPanelType.LevelUpDialog:
-					panel.gameObject.AddComponent<LevelUpDialogController>();
+					// Each amount stands under its icon, shown and hidden with it.
+					LevelUpDialogController levelUp = panel.gameObject.AddComponent<LevelUpDialogController>();
+					levelUp.coinsText = Wiring.Child<TextMesh>(levelUp.coinsIcon = Wiring.Child<Transform>(content, "coinsIcon").gameObject, "coinsText");
+					levelUp.pCoinsText = Wiring.Child<TextMesh>(levelUp.pCoinsIcon = Wiring.Child<Transform>(content, "pCoinsIcon").gameObject, "pCoinsText");
 					Button<LevelUpDialogBtn>(content, type + "/Ok");
 					break;
 				case GameDialogPanelType.ProductLevelUpDialog:
@@ -393,7 +399,10 @@ namespace Host
 					Button<VIPDIalogBtn>(content, "VIP/SelectionPageClose").vipDialogBtn = VIPDialogBtnType.SelectionPageClose;
 					break;
 				case GameDialogPanelType.SalesTutor:
-					content.AddComponent<SalesTutorDialogInfo>();
+					// The button to the shop's item, its label on it.
+					SalesTutorDialogInfo sales = content.AddComponent<SalesTutorDialogInfo>();
+					sales.button = Button<TutorBtn>(content, type + "/" + TutorBtnType.ToTarget).gameObject;
+					sales.btnText = Wiring.Child<TextMesh>(sales.button, "btnText");
 					break;
 				case GameDialogPanelType.NotEnoughCoinsDialog:
 					Button<ConvertGameCoinsBtn>(content, type + "/Convert").convertGameCoinsBtnType = ConvertGameCoinsBtnType.CustomPack;
@@ -439,7 +448,8 @@ namespace Host
 					btn.GetComponent<StaffSelectionBtn>().staffSelectionBtnType = type;
 					btn.name = "Staff" + i + "/" + type;
 				}
-				// A button's price and currency icons are shown and hidden with it.
+				// A button's price and currency icons are shown and hidden with it, the sleeping text with its timer.
+				Into(card.sleepingTimer, card.sleepingText.transform);
 				Into(card.hireBtn, card.hirePriceText.transform, card.hireByCoinIcon.transform, card.hireByPCoinIcon.transform);
 				Into(card.trainBtn, card.trainPriceText.transform, card.trainByCoinIcon.transform, card.trainByPCoinIcon.transform);
 				Into(card.refillPowerBtn, card.refillPriceText.transform, card.recoverByCoinIcon.transform, card.recoverByPCoinIcon.transform);

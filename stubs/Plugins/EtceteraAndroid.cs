@@ -1,4 +1,4 @@
-// Stand-in for prime31's EtceteraAndroid (Android toasts and alerts): records what was shown; a test answers an alert with EtceteraAndroidManager.ClickButton.
+// Stand-in for prime31's EtceteraAndroid (Android toasts and alerts): records what was shown; the host's `answer` command (or a test) answers an alert with EtceteraAndroidManager.ClickButton.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for prime31's EtceteraAndroidManager (Android alert answers): a test presses an alert button with ClickButton.
+// Stand-in for prime31's EtceteraAndroidManager (Android alert answers): the host's `answer` command (or a test) presses an alert button with ClickButton.
 using System;
 
 public static class EtceteraAndroidManager

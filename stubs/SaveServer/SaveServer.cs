@@ -24,9 +24,9 @@ public static class SaveServer
 	{
 		int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
 		Start(port);
-		Console.WriteLine("Save server listening on http://127.0.0.1:" + port + "/ (Enter to stop)");
-		Console.ReadLine();
-		Stop();
+		Console.WriteLine("Save server listening on http://127.0.0.1:" + port + "/ (Ctrl+C to stop)");
+		// Serves until the process is stopped (Ctrl+C or a signal ends it).
+		System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
 	}
 
 	public static void Start(int port)

@@ -125,6 +125,32 @@ namespace Game.Tests
 				CoinsRewardCreator.CreateRewardCoin(new Vector3(2f, 0f, 2f), RewardType.Online, null);
 				Assert.Contains("Try the Coin Robot", TestGame.Play(game, "wait 0.5", "show SalesTutor"));
 				Assert.Equal(5, GameController.GetInstance().currentBonusCoin);
+				TestGame.Play(game, "wait 2", "tap SalesTutor/ToTarget");
+				Assert.Equal(GameState.InInventory, GameController.State);
+			}
+		}
+
+		[Fact]
+		public void ALevelUpGiftOfPremiumCoinsOnlyShowsNoCoinsAmount ()
+		{
+			using (Host.Game game = TestGame.BootPastTutorial()) {
+				GameController.GainExp(80);
+				TestGame.Play(game, "wait 1", "tap LevelUpDialog/Ok");
+				GameController.GainExp(80);
+				string dialog = TestGame.Play(game, "wait 1", "show LevelUpDialog");
+				Assert.Contains("pCoinsText: 2", dialog);
+				Assert.DoesNotContain("coinsText", dialog);
+			}
+		}
+
+		[Fact]
+		public void TheRemindIconOfADoneQuestOpensTheQuestDialog ()
+		{
+			using (Host.Game game = TestGame.BootPastTutorial()) {
+				GameController.AddCoins(CurrencyType.BasicCoin, 300);
+				TestGame.Play(game, "tap MsgDialog/Close", "tap StaffMenu", "tap Staff1/Hire", "tap StaffBook/Close", "tap remindIcons0");
+				Assert.True(TestGame.Shown(GameDialogPanelType.QuestDialog));
+				Assert.Null(Host.Game.FindActive("remindIcons0"));
 			}
 		}
 

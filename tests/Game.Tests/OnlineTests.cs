@@ -192,8 +192,8 @@ namespace Game.Tests
 			using (Host.Game game = TestGame.BootPastTutorial()) {
 				TestGame.Play(game, "tap MsgDialog/Close", "back");
 				Assert.Equal(new[] { "Quit", "Quit", "Cancel" }, EtceteraAndroid.LastAlert.Where((t, i) => i != 1));
-				EtceteraAndroidManager.ClickButton("Cancel");
-				TestGame.Play(game, "wait 1");
+				TestGame.Play(game, "answer Cancel", "wait 1");
+				Assert.Null(EtceteraAndroid.LastAlert);
 				Assert.Equal("store", Application.loadedLevelName, ignoreCase: true);
 
 				game.Quit();

@@ -171,7 +171,7 @@ namespace Game.Tests
 				TireMolly();
 				string card = TestGame.Play(game, "show staffSelections0");
 				Assert.True(card.Contains("refillPriceText: 100"), card);
-				TestGame.Play(game, "tap Staff0/Recover");
+				Assert.DoesNotContain("Sleeping", TestGame.Play(game, "tap Staff0/Recover", "show staffSelections0"));
 				Assert.Equal(400, GameData.CurrentPlayerData.basicCoins);
 				Assert.Equal(StaffDutyState.Working, Molly.staffDutyState);
 				Assert.Equal(StaffDutyState.Working, Saved("waiter0").staffDutyState);

@@ -45,6 +45,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheNoInternetAlertClosesOnATapComesBackTenSecondsLaterAndTheSyncGoesOnOnceTheServerAnswers ()
+		{
+			Host.Options options = TestGame.NewOptions();
+			options.Bundle = "Android";
+			options.StartSaveServer = false;
+			using (Host.Game game = TestGame.Start(options)) {
+				Engine.Run(11f);
+				Assert.Equal("", TestGame.Play(game, "tap IntenetAlertCloseBtn"));
+				Engine.Run(9f);
+				Assert.Null(Host.Game.FindActive("IntenetAlertCloseBtn"));
+				Engine.Run(1f);
+				Assert.NotNull(Host.Game.FindActive("IntenetAlertCloseBtn"));
+				SaveServer.Start(options.SaveServerPort);
+				Assert.True(game.RunUntilScene("store", 5f));
+			}
+		}
+
+		[Fact]
 		public void ACorruptedPlayerSaveIsRecoveredFromTheDefaults ()
 		{
 			Host.Options options = TestGame.NewOptions();
