@@ -205,18 +205,18 @@ public class AudioController : MonoBehaviour
 		if (GetAudioController().SFXs == null || !GetAudioController().isSoundOn) return;
 
 		// The sound source volume scales every one-shot; while sound is off nothing plays at all.
-		GetSFXAudioSource().PlayOneShot (GetAudioController().SFXs[index], GetSFXAudioSource().volume);
+		GetSFXAudioSource().PlayOneShot (GetAudioController().SFXs[index]);
 		}
 	public static void PlayOneShot (AudioClip ac)
 		{
 		if (!GetAudioController().isSoundOn) return;
-		GetSFXAudioSource().PlayOneShot(ac, GetSFXAudioSource().volume);
+		GetSFXAudioSource().PlayOneShot(ac);
 		}
 	public static void PlayOneShot (AudioClip ac, float volume)
 		{
 		if (!GetAudioController().isSoundOn) return;
 		// The given volume is multiplied by the sound volume, so 0.5 at volume 0.8 plays at 0.4.
-		GetSFXAudioSource().PlayOneShot(ac, volume * GetSFXAudioSource().volume);
+		GetSFXAudioSource().PlayOneShot(ac, volume);
 		}
 	public static void PlayOneShot (AudioSource audioSource)
 		{

@@ -25,7 +25,7 @@ public class AudioSourceController : MonoBehaviour {
 
 	void onToggleSound(bool on) {
 		// The argument is ignored; the volume is always copied from the global sound source.
-		setVolume(this.audioSource.volume);
+		setVolume(AudioController.GetSFXAudioSource().volume);
 	}
 
 	public void setPitch(float currentPitch) {
@@ -33,7 +33,7 @@ public class AudioSourceController : MonoBehaviour {
 		}
 
 	public void setVolume (float currentVolume) {
-		this.audioSource.volume = AudioController.GetSFXAudioSource().volume;
+		this.audioSource.volume = currentVolume;
 	}
 
 	public void setLoop (bool isLoop) {

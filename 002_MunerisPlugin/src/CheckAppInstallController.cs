@@ -20,8 +20,8 @@ public class CheckAppInstallController : MonoBehaviour
 	// return true if the app is installed
 	public static bool CheckAppInstalled(string bundleID)
 		{
-		// Off device the native call is skipped and the app is reported as not installed.
-		if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
+		// Off iPhone the native call is skipped and the app is reported as not installed.
+		if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
 			return checkAppInstalled(bundleID);
 			}

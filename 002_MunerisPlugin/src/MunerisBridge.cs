@@ -86,11 +86,15 @@ public class MunerisBridge : MonoBehaviour
 			}
 		catch (System.Exception e)
 			{
-			// Only parse failures are logged; any other exception is caught and dropped without a
-			// message.
+			// Parse failures are reported as such; any other exception, e.g. from a credit
+			// listener, is logged as an error.
 			if (e is System.ArgumentException || e is System.FormatException || e is System.OverflowException)
 				{
 				Debug.Log("Error in converting credits");
+				}
+			else
+				{
+				Debug.LogError(e.ToString());
 				}
 			}
 		}

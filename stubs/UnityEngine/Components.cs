@@ -67,7 +67,9 @@ namespace UnityEngine
 
 		public void Play() { isPlaying = clip != null; Record(clip); }
 		public void Play(ulong delay) { Play(); }
-		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { Record(c); }
+		// A one-shot plays at the source's volume times its scale, as the engine mixes it.
+		public float LastOneShotVolume { get; private set; }
+		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { Record(c); LastOneShotVolume = volume * volumeScale; }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
 		void Record(AudioClip c) { if (c != null) { LastPlayed = c; Played.Add(c); } }

@@ -59,6 +59,62 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>A plug-in's config from JSON text.</summary>
+		class Config : VariableProvider
+		{
+			readonly LitJson.JsonData data;
+			public Config (string json) { data = LitJson.JsonMapper.ToObject(json); }
+			public object Get (string name) { return data.HasKey(name) ? data[name] : null; }
+		}
+
+		class Takeover : TakeoverDelegate
+		{
+			public bool loaded;
+			public bool TakeoverLoadCompleted (Dictionary<string, object> parameters) { loaded = true; return true; }
+			public void TakeoverFinished (Dictionary<string, object> parameters) { }
+			public void TakeoverLoadFailed () { }
+		}
+
+		/// <summary>Runs the action with that Java class answered by the given stand-in, on an Android device.</summary>
+		static void WithJava (string javaClass, Func<AndroidJavaObject, string, object[], object> standIn, Action action)
+		{
+			AndroidJavaObject.JavaClasses.TryGetValue(javaClass, out var before);
+			RuntimePlatform platform = Engine.Platform;
+			AndroidJavaObject.JavaClasses[javaClass] = standIn;
+			Engine.Platform = RuntimePlatform.Android;
+			try {
+				action();
+			} finally {
+				Engine.Platform = platform;
+				if (before != null) AndroidJavaObject.JavaClasses[javaClass] = before; else AndroidJavaObject.JavaClasses.Remove(javaClass);
+			}
+		}
+
+		[Fact]
+		public void ATapjoyTakeoverThatLoadsIsHandedToItsDelegate ()
+		{
+			Takeover takeover = new Takeover();
+			WithJava("com.tordavex.muneris.unity.TapjoyInterface", (self, method, args) => method == "getTakeoverStatus" ? (object)1 : null, () => {
+				MunerisPlugin.Tapjoy tapjoy = new MunerisPlugin.Tapjoy();
+				tapjoy.Initialize(new Config("{\"appId\":\"1\",\"appSecret\":\"2\"}"));
+				tapjoy.LoadTakeover("featuredApp", takeover);
+				tapjoy.Synchronize(0.25f);
+			});
+			Assert.True(takeover.loaded);
+		}
+
+		[Fact]
+		public void TheOfferWallShowsItsConfiguredDescriptionAndError ()
+		{
+			object[] shown = null;
+			WithJava("com.tordavex.muneris.unity.OffersInterface", (self, method, args) => shown = method == "showOfferWall" ? args : shown, () => {
+				MunerisPlugin.Offers offers = new MunerisPlugin.Offers();
+				offers.Initialize(new Config("{\"offeringItems\":[{\"title\":\"A\",\"zone\":\"z\"}],\"messages\":{\"title\":\"T\",\"description\":\"D\",\"error\":\"E\"}}"));
+				offers.ShowOfferWall(null);
+			});
+			Assert.Equal(new object[] { "T", "D", "E", "A,z," }, shown);
+		}
+
 		[Fact]
 		public void ABannerThatFailsToLoadIsClosed ()
 		{

@@ -60,6 +60,86 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Records what a version check, a request or a message fetch told its caller.</summary>
+		class Heard : Muneris.VersionDelegate, Muneris.RequestCallback, Muneris.MessageDelegate
+		{
+			public string heard;
+			public void NoUpdateAvailable () { heard = "no update"; }
+			public void CriticalUpdateAvailable (string title, string message) { heard = "critical"; }
+			public void RequestComplete (WWW req, LitJson.JsonData data, LitJson.JsonData header) { heard = "complete"; }
+			public void RequestError (WWW req) { heard = "error"; }
+			public void ReceivedMessages (System.Collections.ObjectModel.ReadOnlyCollection<Muneris.Message> messages) { heard = "messages " + messages.Count; }
+		}
+
+		[Fact]
+		public void AnOrdinaryVersionAnswerIsNotCriticalAndItsAlertCanBePutOff ()
+		{
+			using (BootIPhone("{\"version\":{\"ver\":\"2.0\"}}")) {
+				Heard heard = new Heard();
+				Muneris.Manager.CheckAppVersion(heard);
+				Engine.Run(1f);
+				Assert.Null(heard.heard);
+				Assert.Equal(new[] { "Update Now", "Later" }, (string[])_alertOptions.GetValue(null));
+			}
+		}
+
+		[Fact]
+		public void AVersionAnswerWithoutAVersionIsNoUpdate ()
+		{
+			Heard heard = new Heard();
+			Type callback = typeof(MunerisPlugin.Version).GetNestedType("VersionRequestCallback", BindingFlags.NonPublic);
+			((Muneris.RequestCallback)Activator.CreateInstance(callback, heard, null)).RequestComplete(null, LitJson.JsonMapper.ToObject("{}"), null);
+			Assert.Equal("no update", heard.heard);
+		}
+
+		[Fact]
+		public void AReplyWithoutAHeaderEndsItsRequestInError ()
+		{
+			using (BootIPhone()) {
+				// The stand-in's events list answers a JSON array, which has no header.
+				Muneris.Manager.munerisURL = Muneris.Manager.munerisURL.Replace("/api/", "/events?");
+				Heard heard = new Heard();
+				Muneris.Manager.Request("checkAppVersion", heard);
+				Engine.Run(1f);
+				Assert.Equal("error", heard.heard);
+			}
+		}
+
+		[Fact]
+		public void AnInboxFetchThatFailsEveryRetryStillCompletes ()
+		{
+			using (BootIPhone()) {
+				Engine.Run(4f);
+				Muneris.Manager.munerisURL = "http://127.0.0.1:" + TestGame.FreePort() + "/api/";
+				Heard heard = new Heard();
+				Muneris.Manager.GetMessages(heard);
+				Engine.Run(5f);
+				Assert.Equal("messages 0", heard.heard);
+			}
+		}
+
+		[Fact]
+		public void OnAndroidTheAppInstalledCheckSkipsTheIPhoneOnlyNativeCall ()
+		{
+			RuntimePlatform platform = Engine.Platform;
+			Engine.Platform = RuntimePlatform.Android;
+			try {
+				Assert.False(CheckAppInstallController.CheckAppInstalled("com.example.app"));
+			} finally {
+				Engine.Platform = platform;
+			}
+		}
+
+		[Fact]
+		public void AButtonSoundPlaysAtTheSoundVolume ()
+		{
+			using (Host.Game game = TestGame.Boot()) {
+				AudioController.SetSoundVolume(0.5f);
+				TestGame.Play(game, "tap MainMenu");
+				Assert.Equal(0.5f, AudioController.GetSFXAudioSource().LastOneShotVolume);
+			}
+		}
+
 		[Fact]
 		public void AnalyticsEventsAreSpooledAndUploadedToTheServer ()
 		{

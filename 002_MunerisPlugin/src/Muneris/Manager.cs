@@ -405,9 +405,8 @@ namespace Muneris
 				{
 					Log( "Request completed: " + request.request.url + ", method: " + request.method );
 					Log( request.request.text );
-					// A reply that parses but has no "header" key throws on the indexer, and the
-					// exception is caught and logged. In that case neither RequestComplete nor
-					// RequestError is called.
+					// A reply that fails to parse or has no "header" key throws; the exception is
+					// caught and logged, and the callback hears RequestError.
 					if( request.request.error == null && request.cb != null )
 					{
 						JsonData jsonData = null;
@@ -420,6 +419,8 @@ namespace Muneris
 						catch( Exception e )
 						{
 							LogError( e.ToString() );
+							if( jsonData == null || !jsonData.HasKey("header") )
+								request.cb.RequestError( request.request );
 						}
 					}
 					else if( request.cb != null )

@@ -89,11 +89,10 @@ namespace MunerisPlugin
 					Manager.Log("Uploading data event log file: " + file);
 					StreamReader sr = new StreamReader(file);
 					string jsonLogs = sr.ReadToEnd();
-					JsonData eventData = JsonMapper.ToObject(jsonLogs);
-					// The reader is closed only when parsing succeeds; on a parse error the
-					// exception path logs and moves on, and the file stays on disk to be tried
-					// again next interval.
+					// The reader is closed before parsing; on a parse error the exception path logs
+					// and moves on, and the file stays on disk to be tried again next interval.
 					sr.Close();
+					JsonData eventData = JsonMapper.ToObject(jsonLogs);
 
 					Dictionary<string, object> param = new Dictionary<string, object>();
 					param["events"] = eventData;

@@ -39,8 +39,7 @@ namespace MunerisPlugin
 			}
 
 			Debug.Log("Muneris inbox download request completed successfully");
-			// Completed is called only on success; when all retries fail the request is left
-			// pending.
+			// Completed is called here on success, and in RequestError once all retries have failed.
 			request.Completed(plugin);
 		}
 
@@ -52,6 +51,9 @@ namespace MunerisPlugin
 				// attempts.
 				Manager.Request("readMessages", data, this);
 				retries --;
+			}
+			else {
+				request.Completed(plugin);
 			}
 		}
 	}

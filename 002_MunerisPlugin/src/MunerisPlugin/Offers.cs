@@ -142,8 +142,8 @@ namespace MunerisPlugin
 			}
 			
 			string title = messages.HasKey("title") ? messages["title"].ToString() : string.Empty;
-			string desc = messages.HasKey("title") ? messages["title"].ToString() : string.Empty;
-			string error = messages.HasKey("title") ? messages["title"].ToString() : string.Empty;
+			string desc = messages.HasKey("description") ? messages["description"].ToString() : string.Empty;
+			string error = messages.HasKey("error") ? messages["error"].ToString() : string.Empty;
 			ShowOfferWall(title, desc, error, titles, zones, images, offerItems.Count);
 			// The delegate is stored after the native call and then polled in Synchronize for the
 			// zone the user chose.

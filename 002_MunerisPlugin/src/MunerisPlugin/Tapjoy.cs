@@ -122,6 +122,7 @@ namespace MunerisPlugin
 			UnityEngine.jvalue[] val = new UnityEngine.jvalue[2];
 			val[0].l = id.GetRawObject();
 			UnityEngine.AndroidJNI.CallStaticVoidMethod(cls, method, val);
+			loadingApp = true;
 		}
 
 		public void MarkUnread(ReadOnlyCollection<Message> messages) {

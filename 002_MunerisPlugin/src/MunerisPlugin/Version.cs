@@ -12,7 +12,7 @@ namespace MunerisPlugin{
 			public void RequestComplete(WWW req, LitJson.JsonData data, LitJson.JsonData header) {
 				Muneris.Manager.Log ("Version check successful.");
 				// A missing body or a missing "ver" key both count as no update available.
-				string ver = ((data != null) ? ((string)data["ver"]) : null);
+				string ver = ((data != null && data.HasKey("ver")) ? ((string)data["ver"]) : null);
 				if(ver == null) {
 					Muneris.Manager.Log ("No update available.");
 					if(this.cb != null) {
@@ -36,13 +36,13 @@ namespace MunerisPlugin{
 						title = envars.Get("title").ToString();
 					}
 
-					// The delegate hears CriticalUpdateAvailable and the alert is shown for every
-					// available update, critical or not.
-					if(this.cb != null) {
+					// The delegate hears CriticalUpdateAvailable only for a critical update; the alert is
+					// shown for every available update, and only an ordinary one can be put off.
+					if(this.cb != null && isCritical) {
 						this.cb.CriticalUpdateAvailable(title, message);
 					}
-					Debug.Log("Showing critical alert");
-					Muneris.NativeInterface.DisplayAlert(title, message, new string[]{"Update Now"}, new UpdateAlertDelegate(header));
+					Debug.Log("Showing update alert");
+					Muneris.NativeInterface.DisplayAlert(title, message, isCritical ? new string[]{"Update Now"} : new string[]{"Update Now", "Later"}, new UpdateAlertDelegate(header));
 				}
 			}
 
