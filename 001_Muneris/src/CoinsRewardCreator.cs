@@ -22,11 +22,10 @@ public class CoinsRewardCreator : MonoBehaviour
 
 		if(rt == RewardType.HenShout)
 		{
-			// Range 0..99 with <= 2 matches 0, 1 and 2, so premium coins appear about 3% of the
-			// time, not 2%.
+			// Range 0..99 below 2 matches 0 and 1, so premium coins appear 2% of the time.
 			int _chance = Random.Range(0,100);
 			
-			if(_chance <= CoinsRewardCreator.chanceGetPPPersent )
+			if(_chance < CoinsRewardCreator.chanceGetPPPersent )
 			{
 				_path = pcoinsPath;	
 				_ct = CurrencyType.PremiumCoin;

@@ -7,9 +7,8 @@ public class GameDialogPanel_Button : MonoBehaviour
     public GameDialogPanel belongedPanel;						// Which GameDialogPanel handle the event?
     public ManageType manageType;								// is this a button  "Yes", or "No"? Do we Want to Hide the dialog?
     /// <summary>
-    /// For Yes and No, the panel is hidden before the callback runs, and the callbacks are cleared
-    /// after it. A callback that opens the same panel again with new actions will therefore lose
-    /// them.
+    /// For Yes and No, the panel is hidden and the callbacks are cleared before the callback runs,
+    /// so a callback that opens the same panel again with new actions keeps them.
     /// </summary>
     private void FingerEnd()
     {
@@ -33,21 +32,23 @@ public class GameDialogPanel_Button : MonoBehaviour
             case ManageType.Yes:
                 AudioController.PlayOneShot(AudioController.BUTTON_CLOSE);
                 belongedPanel.enable(false);
-                if (belongedPanel.dialogInfo.yesAction != null)
-                {
-                    belongedPanel.dialogInfo.yesAction();
-                }
+                DialogInfo.EmptyDelegate yesAction = belongedPanel.dialogInfo.yesAction;
                 belongedPanel.removeListener();
+                if (yesAction != null)
+                {
+                    yesAction();
+                }
                 break;
 
             case ManageType.No:
                 AudioController.PlayOneShot(AudioController.BUTTON_CLOSE);
                 belongedPanel.enable(false);
-                if (belongedPanel.dialogInfo.noAction != null)
-                {
-                    belongedPanel.dialogInfo.noAction();
-                }
+                DialogInfo.EmptyDelegate noAction = belongedPanel.dialogInfo.noAction;
                 belongedPanel.removeListener();
+                if (noAction != null)
+                {
+                    noAction();
+                }
                 break;
         }                
     }

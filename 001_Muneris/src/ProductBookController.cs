@@ -510,8 +510,8 @@ public class ProductBookController : MonoBehaviour {
 	}
 	
 	private void checkPage(){
-		// With 0 pages currentPage never equals -1, so next stays visible.
-		if(currentPage == currentProductOwnPage-1){
+		// With 0 pages currentPage 0 is already past the last page, so next is hidden too.
+		if(currentPage >= currentProductOwnPage-1){
 			nextPage.SetActiveRecursively(false);
 		}else{
 			nextPage.SetActiveRecursively(true);
@@ -528,8 +528,8 @@ public class ProductBookController : MonoBehaviour {
 		
 		int previousPage = currentPage;
 		
-		// Does nothing on the last page, but the page is still redrawn.
-		if(currentPage != currentProductOwnPage-1){
+		// Does nothing on the last page (or with no pages), but the page is still redrawn.
+		if(currentPage < currentProductOwnPage-1){
 			currentPage ++;
 		}
 		updateProduckBookPage();

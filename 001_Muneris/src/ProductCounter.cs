@@ -67,10 +67,10 @@ public class ProductCounter : ActionFacility {
 	}
 	
 	/// <summary>
-	/// Only the selection listener is removed here; the action-will-take listener added in Start
-	/// stays attached.
+	/// Only the selection listener is removed here, when the counter goes, so a counter disabled and
+	/// enabled again still answers selection; the action-will-take listener added in Start stays attached.
 	/// </summary>
-	void OnDisable(){
+	void OnDestroy(){
 		actionSelectableItem.OnSetSelected -= onSetSelected;
 	}
 	

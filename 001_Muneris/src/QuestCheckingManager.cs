@@ -93,6 +93,10 @@ public class QuestCheckingManager : MonoBehaviour
 	void onFinishMakeProduct (string categoryIndex, string itemIndex)
 	{
 		QuestSystem.AdvanceActiveQuestsProgressWithTargetID("Cooking", GameData.GetFullItemID(categoryIndex, itemIndex), 1);
+		// Category quests (stove, grill, oven) advance by subtype; an unknown category has none.
+		string subType = getProductRelatedQuestSubType(categoryIndex);
+		if(subType != string.Empty)
+			QuestSystem.AdvanceActiveQuestsProgress("Cooking", subType, 1);
 	}
 	
 	void onFinishBuyItemQuest (string categoryIndex, string itemIndex)

@@ -315,6 +315,10 @@ public class QuestSystem : MonoBehaviour
 		else if(_UncompletedQuests.Count == (_ActiveQuests.Count ))
 		{
 			Debug.Log("All uncompleted quests are in active, no new entry is updated to active list");
+			if(OnActiveQuestsUpdated != null)
+			{
+				OnActiveQuestsUpdated(_ActiveQuests);
+			}
 			return;
 		}
 		

@@ -335,7 +335,7 @@ public class ServerSyncController : MonoBehaviour {
 			yield break;
 		}
 			
-		string jsonText = "{\"udid\":\""+UDID+"\",\"appid\":\""+appID+"\",\"ver\":\""+ver+"\",\"key\":\""+saveFileName+"\",\"value\":\""+fileContent+"\"}";
+		string jsonText = "{\"udid\":\""+UDID+"\",\"appid\":\""+appID+"\",\"ver\":\""+ver+"\",\"key\":\""+saveFileName+"\",\"value\":\""+fileContent.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r", "\\r").Replace("\t", "\\t")+"\"}";
 		jsonText = jsonText.Replace("\n", string.Empty); //28/10/2013 - for 1 of the tutorial save which always fails this json validity check
 		WWWForm form = new WWWForm();
 		form.AddField("method", "setvalue");

@@ -30,10 +30,12 @@ public class StorageEffInfo : MonoBehaviour {
 	
 	void LateUpdate(){
 		// Shrinks only when the camera is zoomed in below size 2.5; it never grows past the
-		// original scale.
+		// original scale, and gets it back when zoomed out again.
 		float zoomRatio = Camera.main.orthographicSize/_OriginalOrthoSize;
 		if(zoomRatio<1.0f){
 			transform.localScale = _originalScale*zoomRatio;
+		}else{
+			transform.localScale = _originalScale;
 		}
 	}
 }

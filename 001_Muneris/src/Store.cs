@@ -178,6 +178,9 @@ public class Store : MonoBehaviour
     /// </summary>
     public void changeState(StoreState ss)
     {
+        // state is set before the handler runs, so a nested changeState call made inside the
+        // handler leaves its own, later state.
+        state = ss;
         switch(ss)
         {
             case StoreState.Init:
@@ -228,10 +231,6 @@ public class Store : MonoBehaviour
             default:
                 break;
         }
-        
-        // state is set only after the handler returns, so a nested changeState call made inside
-        // the handler is overwritten by this outer state.
-        state = ss;
     }
     
     
@@ -1752,9 +1751,8 @@ public class Store : MonoBehaviour
                 {
                     if(_rendererShaderMaps.ContainsKey(r))
                     {
-                        // HasProperty expects a shader property name, so alpha is restored only
-                        // when a property with this exact name exists.
-                        if(r.material.HasProperty("Main Color"))
+                        // Alpha is restored only when the material has a main colour ("_Color").
+                        if(r.material.HasProperty("_Color"))
                         {
                             c = r.material.color;
                             r.material.color = new Color(c.r, c.g, c.b, 1);

@@ -26,8 +26,8 @@ public class TweenController : MonoBehaviour {
 	       if(te.backgroundBlocker != null){
 				BoxCollider boxCollider =  te.backgroundBlocker.GetComponent<BoxCollider>() as BoxCollider;
 				boxCollider.size = new Vector3(1,1,1);
-				// Every show here increments the count and every hide decrements it, so the two
-				// calls must be paired.
+				// Every show with a blocker increments the count and every hide with one decrements
+				// it, so the two calls must be paired.
 				BlockerCounter.IncreaseCountBlocker();
 				iTween.ColorTo(te.backgroundBlocker, iTween.Hash("a", fromAlpha, "time", 0));	
 			}	
@@ -36,10 +36,10 @@ public class TweenController : MonoBehaviour {
 			if(te.backgroundBlocker != null){
 				BoxCollider boxCollider =  te.backgroundBlocker.GetComponent<BoxCollider>() as BoxCollider;
 				boxCollider.size = Vector3.zero;			
+				BlockerCounter.DecreaseCountBlocker();
 			}	
 				
 			te.mainObject.SetActiveRecursively(false);
-			BlockerCounter.DecreaseCountBlocker();
 		}
 	
 	}
@@ -58,6 +58,7 @@ public class TweenController : MonoBehaviour {
 	/// </summary>
 	public static void TweenMovement (TweenElement te, TweenType tt){
 		TweenController tweenController = CreateInstance();
+		tweenController.mainObject = te.mainObject;
 		GameObject goTw = tweenController.gameObject;
 		Vector3 toDisplayPosition = Vector3.zero;		
 		float toAlpha = 0;
@@ -91,8 +92,8 @@ public class TweenController : MonoBehaviour {
 		}else if(tt == TweenType.ScaleDisplay){
 			if(te.backgroundBlocker != null){				
 				iTween.ColorTo(te.backgroundBlocker, iTween.Hash("a", 0, "time", 0));	
-				easeType = iTween.EaseType.easeOutBack;
 			}
+			easeType = iTween.EaseType.easeOutBack;
 			toAlpha = 0.65f;
 			
 			// Scaled down on screens narrower than 3:2; a 4:3 screen gives 1.333/1.5, about 0.89,
@@ -151,8 +152,10 @@ public class TweenController : MonoBehaviour {
 			
 		}	
 		// Stops any running tween on the panel so a quick show after hide does not fight the
-		// earlier animation.
+		// earlier animation; its helper never gets the completion, so it is destroyed here.
 		iTween.Stop(te.mainObject);
+		foreach(TweenController tc in FindObjectsOfType(typeof(TweenController)))
+			if(tc != tweenController && tc.mainObject == te.mainObject) Destroy(tc.gameObject);
 		if((int)tt == (int)TweenType.ActiveDisplay || tt == TweenType.MoveHide){
 		iTween.MoveTo(te.mainObject, finalMoveTable);
 		

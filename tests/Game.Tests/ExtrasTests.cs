@@ -193,5 +193,34 @@ namespace Game.Tests
 				Assert.Empty(Engine.Errors);
 			}
 		}
+
+		[Fact]
+		public void AnInstantPanelWithoutABlockerLeavesAnotherPanelsBlockerUp ()
+		{
+			GameObject blocker = new GameObject("blocker");
+			blocker.AddComponent<BoxCollider>();
+			TweenElement blocking = new TweenElement { mainObject = new GameObject("a"), backgroundBlocker = blocker };
+			TweenElement plain = new TweenElement { mainObject = new GameObject("b") };
+			TweenController.NoTweenMovementDispaly(blocking, TweenType.ActiveDisplay);
+			TweenController.NoTweenMovementDispaly(plain, TweenType.ActiveDisplay);
+			TweenController.NoTweenMovementDispaly(plain, TweenType.DeactiveDisplay);
+			bool blocked = BlockerCounter.IsBlocking;
+			TweenController.NoTweenMovementDispaly(blocking, TweenType.DeactiveDisplay);
+			Assert.True(blocked);
+			Assert.False(BlockerCounter.IsBlocking);
+		}
+
+		[Fact]
+		public void PlacingAWallDecorFadesTheGroundPropsAndClosingTheInventoryBringsThemBack ()
+		{
+			using (Host.Game game = TestGame.BootPastTutorial()) {
+				Renderer prop = new GameObject("prop").AddComponent<Renderer>();
+				prop.transform.parent = Store.CurrentStore.container_groudPropsContainers.transform;
+				TestGame.Play(game, "wait 5", "tap MsgDialog/Close", "tap DesignMenu", "tap Inventory/NextCategory", "tap Inventory/NextCategory", "tap Inventory/Slot0");
+				Assert.Equal(0.15f, prop.material.color.a);
+				TestGame.Play(game, "tap Inventory/Close");
+				Assert.Equal(1f, prop.material.color.a);
+			}
+		}
 	}
 }

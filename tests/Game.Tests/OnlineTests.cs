@@ -229,5 +229,18 @@ namespace Game.Tests
 				Assert.Contains("Version: v1.0", TestGame.Play(game, "hold OptionsDialog/Version 3.2", "show OptionsDialog/Version"));
 			}
 		}
+
+		[Fact]
+		public void ASaveWithQuotesInItsTextGoesUpAsOnDisk ()
+		{
+			Host.Options phone = First("devA");
+			using (Host.Game game = TestGame.Boot(phone)) {
+				string file = Path.Combine(phone.Saves, "playerData_versioned.xml");
+				File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"utf-8\"?>" + File.ReadAllText(file));
+				ServerSyncController.UploadSaveData("playerData_versioned.xml", true);
+				Engine.Run(1f);
+				Assert.Equal(File.ReadAllText(file), OnServer(phone, "playerData_versioned.xml"));
+			}
+		}
 	}
 }

@@ -151,5 +151,36 @@ namespace Game.Tests
 				Assert.Empty(Engine.Errors);
 			}
 		}
+
+		[Fact]
+		public void CookingInTheStoveCategoryAdvancesAStoveQuest ()
+		{
+			using (Host.Game game = TestGame.BootPastTutorial()) {
+				Quest quest = QuestSystem.GetActiveQuests()["q_cook_cupcake"];
+				(quest.subType, quest.targetID) = ("0", "");
+				typeof(QuestCheckingManager).GetMethod("onFinishMakeProduct", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+					.Invoke(Object.FindObjectOfType<QuestCheckingManager>(), new object[] { "Stove_Lunch", "0" });
+				Assert.Equal(1, quest.numCompletedSteps);
+			}
+		}
+
+		[Fact]
+		public void AOnceOnlyQuestDoneWhileAllOthersAreActiveStillUpdatesTheActiveList ()
+		{
+			using (Host.Game game = TestGame.BootPastTutorial()) {
+				foreach (string id in new[] { "q_level_up", "q_pick_coins", "q_recover_staff" }) {
+					QuestSystem.GetActiveQuests()[id] = new Quest { ID = id };
+				}
+				SerializableDictionary<string, Quest> updated = null;
+				System.Action<SerializableDictionary<string, Quest>> onUpdated = quests => updated = quests;
+				QuestSystem.OnActiveQuestsUpdated += onUpdated;
+				try {
+					QuestSystem.AdvanceActiveQuestsProgressWithTargetID("Buying", "1_0", 1);
+				} finally {
+					QuestSystem.OnActiveQuestsUpdated -= onUpdated;
+				}
+				Assert.False(updated.ContainsKey("q_buy_chair"));
+			}
+		}
 	}
 }
