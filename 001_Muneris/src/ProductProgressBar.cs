@@ -25,7 +25,7 @@ public class ProductProgressBar : MonoBehaviour {
 		// Built in Awake, so finalXScale and scaleTime are read once when the bar is created.
 		_scaleHash = iTween.Hash("x",finalXScale
 																,"easetype",iTween.EaseType.linear
-																,"scaleTime",scaleTime
+																,"time",scaleTime
 																,"oncomplete","onScaleComplete"
 																,"oncompletetarget",gameObject);
 		

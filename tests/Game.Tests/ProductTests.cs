@@ -16,14 +16,14 @@ namespace Game.Tests
 			if (!Host.Game.FindActive(name).GetComponent<ActionSelectableItem>().isSelected) {
 				TestGame.Play(game, "tap " + name);
 			}
-			TestGame.Play(game, "tap " + name, "wait 1.5");
+			TestGame.Play(game, "tap " + name, "wait 2");
 		}
 
 		/// <summary>Opens the stove's book, picks the recipe and taps it into the Waiting stage.</summary>
 		private static void Start (Host.Game game, int product = 0)
 		{
 			Act(game);
-			TestGame.Play(game, "tap ProductBook/Product" + product, "wait 1.5");
+			TestGame.Play(game, "tap ProductBook/Product" + product, "wait 2");
 			Act(game);
 			Assert.Equal(ProductLifeCycleState.Waiting, Dish);
 		}

@@ -133,9 +133,9 @@ namespace Game.Tests
 		public void TheFirstCustomersVisitIsStepsNineAndTenSoTheWholeTutorialPlaysByTaps ()
 		{
 			using (Host.Game game = TestGame.Boot()) {
-				TestGame.Play(game, "wait 2", "tap creator_stove", "tap creator_stove", "wait 1.5", "tap ProductBook/Product0", "wait 1.5",
-					"tap creator_stove", "tap creator_stove", "wait 1.5", "tap creator_stove", "tap creator_stove", "wait 1.5",
-					"tap Waiting/InstantFinishProductCreation", "tap creator_stove", "wait 1.5", "tap creator_stove", "wait 1.5",
+				TestGame.Play(game, "wait 2", "tap creator_stove", "tap creator_stove", "wait 2", "tap ProductBook/Product0", "wait 2",
+					"tap creator_stove", "tap creator_stove", "wait 2", "tap creator_stove", "tap creator_stove", "wait 2",
+					"tap Waiting/InstantFinishProductCreation", "tap creator_stove", "wait 2", "tap creator_stove", "wait 2",
 					"tap StaffMenu", "tap StaffBook/Close");
 				Assert.Equal(9, TutorSystem.checkCurrentTutorStep());
 				Assert.Single(Store.CurrentStore.customers);
