@@ -255,7 +255,10 @@ public class FurnishingSystem : MonoBehaviour
                                 if (grids != null)
                                 {
                                     Tile t = getTileByRowCol(grids[0].row, grids[0].col);
-                                    setHiddenItem(t.gameObject);
+                                    if (t)
+                                    {
+                                        setHiddenItem(t.gameObject);
+                                    }
                                 }
                             }
                             else if (_currentSelectedGOCategoryIndex == "4")
@@ -624,9 +627,11 @@ public class FurnishingSystem : MonoBehaviour
                 if (_externalGridObject != go)
                 {
                     _currentSelectedItemSource = SelectedItemSource.Store;
-                    // Reads touches[0], so this handler assumes a touch is active when a selection
-                    // arrives.
-                    _lastSelectItemTouchPos = Input.touches[0].position;
+                    // A selection that arrives without a touch keeps the last touch position.
+                    if (Input.touches.Length > 0)
+                    {
+                        _lastSelectItemTouchPos = Input.touches[0].position;
+                    }
 
                     store.showGroundProps(true);
 

@@ -884,6 +884,7 @@ public class GameController : MonoBehaviour {
 		{
 			GameData.CurrentPlayerData.lastLogoutTime = TimeManager.GetCurrentDateTime();
 			StaffManager.LeaveAppStaffRemainingTimeChecking();
+			OfflineEarningController.FetchStaffsWorkHoursLeft();
 			checkFinishPPA();
 			
 			GameData.PickableDatas.lastTimeGenPickableItem = System.DateTime.Now;
@@ -1797,11 +1798,10 @@ public class GameController : MonoBehaviour {
 			
 			foreach(KeyValuePair<string, StaffSaveData> kvp in StaffManager.StaffSaveDatas)
 			{
-				if(kvp.Value.isOnDuty && StaffManager.StaffDatasMap.ContainsKey(kvp.Key))
+				if(kvp.Value.isOnDuty && StaffManager.StaffDatasMap.ContainsKey(kvp.Value.staffID))
 				{
-					// Recovery time is the remaining work time plus the staff's recover seconds,
-					// keyed by the save key here but named by staffID.
-					int remainingTime = (int)Mathf.Round(TimeManager.GetRemainingTime(kvp.Value.workFinishTime) + StaffManager.StaffDatasMap[kvp.Key].recoverNeedSec);
+					// Recovery time is the remaining work time plus the staff's recover seconds.
+					int remainingTime = (int)Mathf.Round(TimeManager.GetRemainingTime(kvp.Value.workFinishTime) + StaffManager.StaffDatasMap[kvp.Value.staffID].recoverNeedSec);
 					
 					if(remainingTime > 0)
 					{

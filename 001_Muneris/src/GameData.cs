@@ -463,7 +463,7 @@ public class GameData
     }
 
     static void RetrievePickupDatasNeighbourTime(){
-        if(GenOfflineRewardSystem.DidGenNeighbourRewards){
+        if(GenOfflineRewardSystem.DidGenNeighbourRewards && PickableDatas != null){
             PickableDatas.lastTimeVisitNeighbour = GenOfflineRewardSystem.GenNeighbourRewardsTime;
             SavePickableData();
         }

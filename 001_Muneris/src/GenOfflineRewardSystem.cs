@@ -19,6 +19,9 @@ public class GenOfflineRewardSystem : MonoBehaviour {
 	
 	private static GenOfflineRewardSystem _Instance;
 	
+	// Set while a generation runs, so a resume during it does not count the same time again.
+	private bool _isGening;
+	
 	
 	/// <summary>
 	/// Marks the neighbour visit as rewarded now and saves it, so the next neighbour check counts
@@ -83,7 +86,9 @@ public class GenOfflineRewardSystem : MonoBehaviour {
 	
 	
 	void checkGening(){
-		StartCoroutine(genOfflinePickableItem());
+		if(!_isGening){
+			StartCoroutine(genOfflinePickableItem());
+		}
 	}
 	
 	IEnumerator genOfflinePickableItem (){
@@ -97,7 +102,7 @@ public class GenOfflineRewardSystem : MonoBehaviour {
 			
 		}
 		
-		
+		_isGening = true;
 		
 		if(GameData.IsHostPlayer) {
 			// One coin per perOfflinePicableItemGenTime seconds, capped at
@@ -168,7 +173,8 @@ public class GenOfflineRewardSystem : MonoBehaviour {
 				}
 			}
 		}
-	
+		
+		_isGening = false;
 	}
 	
 }

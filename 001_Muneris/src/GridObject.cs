@@ -36,9 +36,8 @@ public class GridObject : MonoBehaviour
 
 	public void computeRotationState()
 	{
-		// Yaw is rounded to quarter turns 0 to 3. A yaw near 360 rounds to 4, which the other
-		// methods don't handle.
-		rotationState = (int)Mathf.Round(transform.eulerAngles.y / 90);
+		// Yaw is rounded to quarter turns 0 to 3. A yaw near 360 rounds to 4, which wraps to 0.
+		rotationState = (int)Mathf.Round(transform.eulerAngles.y / 90) % 4;
 	}
 
 	public void computeRowColNumber()

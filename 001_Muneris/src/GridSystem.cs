@@ -470,7 +470,7 @@ public class GridSystem : MonoBehaviour
 		int nearestGridRow_topLeft = (int)(distZ / gridHeight) ;
 		int nearestGridCol_topLeft = (int)(distX / gridWidth); 
 		
-		if(distX < 0 || distZ > _areaHeight)
+		if(distX < 0 || distZ < 0 || distZ > _areaHeight)
 		{
 			return null;
 		}
@@ -588,7 +588,7 @@ public class GridSystem : MonoBehaviour
 				}
 				else
 				{
-					_gridHolders[r,c].renderer.material.color = defaultGridColor; 
+					_gridHolders[r,c].renderer.material.SetColor("_TintColor", defaultGridColor); 
 
 				}
 

@@ -54,9 +54,8 @@ public class OfflineEarningController : MonoBehaviour
 
 		Store currentStore = Store.CurrentStore;
 		
-		// Refreshes the snapshot so each staff member's remaining work time is read as it stands
-		// now.
-		FetchStaffsWorkHoursLeft();
+		// The snapshot holds each staff member's remaining work time as it stood on leaving (taken
+		// at load and on pause), not as the away time has since reduced it.
 
 		if(!currentStore.canOpenStore) return 0;
 		if(currentStore.initialNumAvailableChairs == 0) return 0;

@@ -77,7 +77,7 @@ public class SelectionSystem : MonoBehaviour{
 			
 		SelectedItem							= item;
 		
-		if( SelectedItem != null )
+		if( SelectedItem != null && Input.touches.Length > 0 )
 			_lastSelectItemTouchPos				= Input.touches[0].position;
 		
 		if( OnSetSelected != null )
@@ -95,12 +95,14 @@ public class SelectionSystem : MonoBehaviour{
 			// Movement since selection beyond the threshold counts as a drag.
 			if( ( _lastSelectItemTouchPos - Input.touches[0].position).sqrMagnitude > _dragManitude ) {
 				
+				SelectableItem draggedItem		= SelectedItem;
+				
 				if( DragToCancelSelection )
 					SetSelectedItem(null);
 				
-				// SelectedItem is already null here when DragToCancelSelection is on.
+				// The listeners get the dragged item even when the selection was just cleared.
 				if( OnDraggingSelectedItem != null )
-					OnDraggingSelectedItem(SelectedItem);
+					OnDraggingSelectedItem(draggedItem);
 				
 			}
 			

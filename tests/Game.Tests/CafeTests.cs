@@ -117,6 +117,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheOfflineCoinsForTheTimeAwayDropOnceThoughTheGameIsResumedWhileTheyDrop ()
+		{
+			using (Host.Game game = TestGame.BootPastTutorial()) {
+				int dropped = 0;
+				Action<int> count = n => dropped += n;
+				GenOfflineRewardSystem.OnOfflineRewardsCreated += count;
+				GameData.PickableDatas.lastTimeGenPickableItem = DateTime.Now.AddSeconds(-1000);
+				// At launch Start and the unpause callback each ask for the coins, one right after the other.
+				Engine.Pause(false);
+				Engine.Pause(false);
+				TestGame.Play(game, "wait 3");
+				GenOfflineRewardSystem.OnOfflineRewardsCreated -= count;
+				Assert.Equal(11, dropped);
+			}
+		}
+
+		[Fact]
 		public void TheMarketHeaderNamesEveryCategory ()
 		{
 			using (Host.Game game = TestGame.BootPastTutorial()) {

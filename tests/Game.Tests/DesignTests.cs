@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -135,6 +137,30 @@ namespace Game.Tests
 				TestGame.Play(game, "drag chair_wood 3 3");
 				Assert.True(At("chair_wood", 6f, 1f));
 				Assert.True(At("table_wood", 3f, 3f));
+			}
+		}
+
+		[Fact]
+		public void AChairTurnedOnTheWayToJustUnderAFullTurnStillDropsOnFreeCells ()
+		{
+			using (Host.Game game = Design()) {
+				// A café saved and loaded again holds the chair's quarter turn so; turning to face the table on the way ends just under 360.
+				Host.Game.FindActive("chair_wood").transform.eulerAngles = new Vector3(0f, 89.999985f, 0f);
+				TestGame.Play(game, "tap chair_wood", "drag chair_wood 6 1");
+				Assert.Equal(FurnishState.SelectedObject, Store.CurrentStore.furnishingSystem.state);
+				Assert.Empty(Engine.Errors);
+			}
+		}
+
+		[Fact]
+		public void TheCellsTintedGreenOnTheWayAreClearedOnceTheItemIsDropped ()
+		{
+			using (Host.Game game = Design()) {
+				TestGame.Play(game, "tap chair_wood", "drag chair_wood 6 1");
+				FieldInfo properties = typeof(Material).GetField("_properties", BindingFlags.NonPublic | BindingFlags.Instance);
+				foreach (Renderer cell in Host.Game.FindActive("GridSystem_Ground").GetComponentsInChildren<Renderer>()) {
+					Assert.NotEqual(new Color(0, 1, 0, 0.3f), ((Dictionary<string, object>)properties.GetValue(cell.material)).GetValueOrDefault("_TintColor"));
+				}
 			}
 		}
 

@@ -76,6 +76,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnItemSelectedWithNoFingerOnTheScreenIsSelected ()
+		{
+			using (TestGame.BootPastTutorial()) {
+				SelectableItem stove = Host.Game.FindActive("creator_stove").GetComponent<SelectableItem>();
+				stove.setSelected(true);
+				Assert.Same(stove, SelectionSystem.SelectedItem);
+			}
+		}
+
+		[Fact]
 		public void AYesNoDialogRunsYesOnYesAndNoOnNo ()
 		{
 			using (Host.Game game = TestGame.BootPastTutorial()) {

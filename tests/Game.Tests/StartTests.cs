@@ -63,6 +63,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACorruptedPickableSaveIsRecoveredAfterANeighbourVisit ()
+		{
+			Host.Options options = TestGame.NewOptions();
+			File.WriteAllText(Path.Combine(options.Saves, "PickableDatas_versioned.xml"), "not a save");
+			GenOfflineRewardSystem.DidGenNeighbourRewards = true;	// as a neighbour visit earlier in the run leaves it
+			try {
+				using (TestGame.Boot(options)) {
+					Assert.NotNull(ServerSyncController.GetInstanceFromVersionedSave<PickableData>("PickableDatas_versioned.xml"));
+				}
+			} finally {
+				GenOfflineRewardSystem.DidGenNeighbourRewards = false;
+			}
+		}
+
+		[Fact]
 		public void ACorruptedPlayerSaveIsRecoveredFromTheDefaults ()
 		{
 			Host.Options options = TestGame.NewOptions();
