@@ -12,18 +12,18 @@ public class ExpandAreaDialogController : MonoBehaviour {
 
 	public void init ()
 	{
-		// Columns and rows are read crosswise here, then both grown by one for the next size.
-		int nowRows = Store.CurrentStore.storeData.numCols;
-		int nowCols = Store.CurrentStore.storeData.numRow;
+		// Rows and columns are both grown by one for the next size.
+		int nowCols = Store.CurrentStore.storeData.numCols;
+		int nowRows = Store.CurrentStore.storeData.numRow;
 		int playerLV = GameData.CurrentPlayerData.playerLevel;
 
-		// With 4 and 5 read in, the key is "6_5", matching ExpansionMarketDatas entries
+		// With 5 rows and 4 columns, the key is "6_5", matching ExpansionMarketDatas entries
 		// "6_5_coins" and "6_5_premiumCoins"; a missing size throws.
-		string indexKey = (nowCols + 1) +"_"+(nowRows+1);
+		string indexKey = (nowRows + 1) +"_"+(nowCols+1);
 		midc = InventorySystem.ExpansionMarketDatas[indexKey+"_coins"];
 		midpc = InventorySystem.ExpansionMarketDatas[indexKey+"_premiumCoins"];
 
-		title.text = "Expand to "+(nowCols+1) +"x"+(nowRows+1) +"!";
+		title.text = "Expand to "+(nowRows+1) +"x"+(nowCols+1) +"!";
 		premiumCoinsDialo_Text.text = "Expand for "+midpc.buyPremiumPrice+" Diamonds!";
 
 		// Only the coin option is level-gated; the diamond option is always offered.

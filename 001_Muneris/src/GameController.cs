@@ -930,7 +930,7 @@ public class GameController : MonoBehaviour {
 			int maxLevel = GameData.LevelExpRequestDatas.Count;
 			
 			int totalCoins = 0;
-			int totalBaseCoins = 0;
+			int totalPremiumCoins = 0;
 			
 			bool isLevelUp = false;
 			
@@ -956,7 +956,7 @@ public class GameController : MonoBehaviour {
 					}
 					else 
 					{
-						totalBaseCoins += GameData.LevelExpRequestDatas[i].giftInfo.valueOfGift;
+						totalPremiumCoins += GameData.LevelExpRequestDatas[i].giftInfo.valueOfGift;
 					}
 				}
 				else
@@ -970,7 +970,7 @@ public class GameController : MonoBehaviour {
 			if(isLevelUp)
 			{
 				AddCoins(CurrencyType.BasicCoin, totalCoins);
-				AddCoins(CurrencyType.PremiumCoin, totalBaseCoins);
+				AddCoins(CurrencyType.PremiumCoin, totalPremiumCoins);
 				
 				GameData.CurrentPlayerData.playerLevel = currentLevel;
 				// The product creator slot count only ever rises to the new level's unlock value;
@@ -985,7 +985,7 @@ public class GameController : MonoBehaviour {
 				// Every panel except a product level-up dialog is closed before the level-up
 				// dialog opens, so the two can stand together.
 				CloseAllPanelExcept(GameDialogPanelType.ProductLevelUpDialog);
-				ShowManagePanel(GameDialogPanelType.LevelUpDialog, currentLevel, totalCoins.ToString(), totalBaseCoins.ToString(), TweeningType.Scale);
+				ShowManagePanel(GameDialogPanelType.LevelUpDialog, currentLevel, totalCoins.ToString(), totalPremiumCoins.ToString(), TweeningType.Scale);
 				EnviromentSystem.updateEnvByLv(currentLevel);
 				
 				AudioController.PlayOneShot(13);
@@ -1599,10 +1599,10 @@ public class GameController : MonoBehaviour {
 			{
 				// The basic price takes priority; the premium price is only used when the basic
 				// price is zero or less, and an item with neither cannot be bought.
-				int polishedPrice = (int)InventorySystem.MarketingItemDatas[id].buyPrice;
-				if(polishedPrice > 0)
+				int basicPrice = (int)InventorySystem.MarketingItemDatas[id].buyPrice;
+				if(basicPrice > 0)
 				{
-					if(SpendCoins(CurrencyType.BasicCoin, polishedPrice))
+					if(SpendCoins(CurrencyType.BasicCoin, basicPrice))
 						return true;
 					else
 						return false;

@@ -389,7 +389,7 @@ public class GameView : MonoBehaviour {
 		switch (gvbt) {
 			case GameViewBtnType.DesignMenu:
 
-			AudioController.PlayOneShot(0);
+			AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
 
 			// Design mode opens only once the store is fully built and the bottom panel is
 			// showing. Any active VIP needs a Yes/No confirmation first.
@@ -403,24 +403,24 @@ public class GameView : MonoBehaviour {
 			break;
 			
 			case GameViewBtnType.MainMenu:
-			AudioController.PlayOneShot(0);
-			AudioController.PlayOneShot(2);
+			AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
+			AudioController.PlayOneShot(AudioController.DIALOG_PAGECHANGE);
 			MainMenuController.InitMainMenuPage();
 			break;
 			
 			case GameViewBtnType.VIP_OK:
-			AudioController.PlayOneShot(0);
+			AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
 			Store.CurrentStore.vipSystem.disableVIPSetting();
 			break;
 			
 			case GameViewBtnType.StaffMenu:
-			AudioController.PlayOneShot(0);
-			AudioController.PlayOneShot(2);
+			AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
+			AudioController.PlayOneShot(AudioController.DIALOG_PAGECHANGE);
 			StaffBookController.initStaffBook();
 			break;
 			
 			case GameViewBtnType.ToTakePhotoMode:
-			AudioController.PlayOneShot(0);
+			AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
 			if (TutorSystem.FinishedAllTutor()) {
 				toPhotoMode(true);
 			}
@@ -428,7 +428,7 @@ public class GameView : MonoBehaviour {
 			
 			case GameViewBtnType.News:
 
-			AudioController.PlayOneShot(0);
+			AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
 
 			if (GameController.GetInstance().store.areAllPropsGenerated && isBottomNormalPanelOn) {
 				if (TutorSystem.FinishedAllTutor()) {

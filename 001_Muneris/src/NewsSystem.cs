@@ -116,11 +116,11 @@ public class NewsSystem : MonoBehaviour
 					}
 					else
 					{
-						string b = ProductSystem.GetBookType(aData.categoryIndex);
+						string bookType = ProductSystem.GetBookType(aData.categoryIndex);
 						string creatorName = string.Empty;
 						
 						// Book types outside these three leave creatorName empty in the message.
-						switch(b)
+						switch(bookType)
 						{
 							case "Book_Stove":	
 								creatorName = "Stove";

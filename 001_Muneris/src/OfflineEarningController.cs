@@ -160,9 +160,9 @@ public class OfflineEarningController : MonoBehaviour
 		// Earnings are the lower of the throughput estimate over the span and the stock limit, so
 		// the shop never earns more than its stock can pay for.
 		float earnedCoins = Mathf.Min(totalCoinsEarnedPerHourMaxProduction * timeSpan, totalCoinsEarnedPerHour * (1 + avgStaffTipRatio));
-		float justValue = EarningModifier * earnedCoins;
-		numProductsSold = (int)Mathf.Ceil(justValue / avgCoinsEarnedPerHourPerDish);
-		return (int)Mathf.Round(justValue);
+		float adjustedEarnedCoins = EarningModifier * earnedCoins;
+		numProductsSold = (int)Mathf.Ceil(adjustedEarnedCoins / avgCoinsEarnedPerHourPerDish);
+		return (int)Mathf.Round(adjustedEarnedCoins);
 	}
 	
 

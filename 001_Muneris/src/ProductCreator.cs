@@ -119,7 +119,7 @@ public class ProductCreator : ActionFacility {
 		// At step 3 a voided product is recovered for free: the 5 premium coins granted here match
 		// RecoverVoidedProductFee, which the recovery spends.
 		if(tutorStep==3&&productLifeCycle!=null&&productLifeCycle.state==ProductLifeCycleState.Voided){
-			GameController.AddCoins(CurrencyType.PremiumCoin,5);
+			GameController.AddCoins(CurrencyType.PremiumCoin,RecoverVoidedProductFee);
 			recoverVoidedProduct();
 		}
 		if(!TutorSystem.isProductCreatorShowingTutorial){

@@ -8,7 +8,7 @@ public class StaffBookBtn : GUI3D {
 	public int pageStep;
 
 	void FingerBegin(FingerTouch fingerTouch){
-		AudioController.PlayOneShot(0);
+		AudioController.PlayOneShot(AudioController.BUTTON_CLICKED);
 		if(pageStep == 0){
 			StaffBookController.CloseStaffBook();
 		}else{

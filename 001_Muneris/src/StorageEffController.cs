@@ -13,14 +13,14 @@ public class StorageEffController : MonoBehaviour {
 		
 		GameObject eff = Instantiate(Resources.Load(StorageDisplayPath)) as GameObject;
 		eff.transform.position = v;
-		StorageEffInfo cdInfo = eff.GetComponent<StorageEffInfo>();
+		StorageEffInfo effInfo = eff.GetComponent<StorageEffInfo>();
 		
 		
 		Vector3 UpForce = new Vector3(0,YPower,0);
 		eff.rigidbody.AddForce(UpForce);
 		
 		
-		cdInfo.init();
+		effInfo.init();
 	}
 	
 }

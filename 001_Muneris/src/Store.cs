@@ -1365,8 +1365,7 @@ public class Store : MonoBehaviour
     public Product consumeProduct(ProductCounter targetProductCounter, int amount)
     {
         targetProductCounter.reduceProductPoolQuantity(amount);
-        Product product = targetProductCounter.productPool.product;
-        return product;
+        return targetProductCounter.productPool.product;
     }
     
     /// <summary>
@@ -1542,11 +1541,9 @@ public class Store : MonoBehaviour
         
         int numRowDiff = newNumRow - oldNumRow;
         int numColsDiff = newNumCols - oldNumCols;        
-        // The X and Z names are swapped relative to their use: moveAmtInGridSizeX, taken from
-        // rows, moves walls along z, and moveAmtInGridSizeZ, taken from columns, moves along x.
         // Rows and columns grow by the same byAmount, so both values are equal.
-        float moveAmtInGridSizeX = GridSize * numRowDiff;
-        float moveAmtInGridSizeZ = GridSize * numColsDiff;
+        float moveAmtInGridSizeZ = GridSize * numRowDiff;
+        float moveAmtInGridSizeX = GridSize * numColsDiff;
         
         //update bounds first, so that we can put floor and wall on the updated bounds
         processStoreData();
@@ -1591,7 +1588,7 @@ public class Store : MonoBehaviour
             {
                 if(MathUtils.Equals(wp.transform.eulerAngles.y, 180, 0.1f))
                 {
-                    wp.transform.position += new Vector3(0, 0, moveAmtInGridSizeX);
+                    wp.transform.position += new Vector3(0, 0, moveAmtInGridSizeZ);
                     furnishingSystem.registerGridObject(wp.gameObject);
                     // continue stops a corner piece on both the last row and the last column from
                     // being moved twice.
@@ -1603,7 +1600,7 @@ public class Store : MonoBehaviour
             {
                 if(MathUtils.Equals(wp.transform.eulerAngles.y, 270, 0.1f))
                 {
-                    wp.transform.position += new Vector3(moveAmtInGridSizeZ, 0, 0);
+                    wp.transform.position += new Vector3(moveAmtInGridSizeX, 0, 0);
                     furnishingSystem.registerGridObject(wp.gameObject);
                 }
             }
@@ -1620,7 +1617,7 @@ public class Store : MonoBehaviour
             {
                 if(MathUtils.Equals(wall.transform.eulerAngles.y, 180, 0.1f))
                 {
-                    wall.transform.position += new Vector3(0, 0, moveAmtInGridSizeX);
+                    wall.transform.position += new Vector3(0, 0, moveAmtInGridSizeZ);
                     furnishingSystem.registerGridObject(wall.gameObject);
                     continue;
                 }
@@ -1630,7 +1627,7 @@ public class Store : MonoBehaviour
             {
                 if(MathUtils.Equals(wall.transform.eulerAngles.y, 270, 0.1f))
                 {
-                    wall.transform.position += new Vector3(moveAmtInGridSizeZ, 0, 0);
+                    wall.transform.position += new Vector3(moveAmtInGridSizeX, 0, 0);
                     furnishingSystem.registerGridObject(wall.gameObject);
                 }
             }

@@ -80,12 +80,12 @@ public class TutorSystem : MonoBehaviour {
 		if(File.Exists(CrossPlatformManager.DocumentRoot()+"TutorTipsSaveData_versioned.xml")){			
 			_TutorTipsSaveData = ServerSyncController.GetInstanceFromVersionedSave<TutorTipsSaveData>("TutorTipsSaveData_versioned.xml");
 		}else if(!File.Exists(CrossPlatformManager.DocumentRoot()+"TutorTipsSaveData.xml")){
-			_TutorTipsSaveData = GameSerializer.DeserializeObject2<TutorTipsSaveData>(((TextAsset)Resources.Load("XML/DefaultTutorTipsSaveData")).text) as TutorTipsSaveData;
+			_TutorTipsSaveData = GameSerializer.DeserializeObject2<TutorTipsSaveData>(((TextAsset)Resources.Load("XML/DefaultTutorTipsSaveData")).text);
 			GameSerializer.SerializeObject<TutorTipsSaveData>(_TutorTipsSaveData, 
 				CrossPlatformManager.DocumentRoot()+"TutorTipsSaveData_versioned.xml", true);
 		}else{
 			_TutorTipsSaveData = GameSerializer.DeserializeObject<TutorTipsSaveData>(CrossPlatformManager.DocumentRoot()+
-                                                                                "TutorTipsSaveData.xml", true, true) as TutorTipsSaveData;
+                                                                                "TutorTipsSaveData.xml", true, true);
 		}
 	}
 	
@@ -185,7 +185,7 @@ public class TutorSystem : MonoBehaviour {
 	/// </summary>
 	public static void DisplaySalesDialog(string id){
 		GameController.ShowManagePanel(GameDialogPanelType.SalesTutor);
-		CurrentSalesTutorData = SalesTutorDatas[id] as SalesTutorData;
+		CurrentSalesTutorData = SalesTutorDatas[id];
 		SalesTutorDialogInfo salesTutorDialogInfo = GameController.ManagePanelMaps[GameDialogPanelType.SalesTutor].GetComponentInChildren<SalesTutorDialogInfo>();
 		salesTutorDialogInfo.titleText.text = TextUtils.WordWrap(CurrentSalesTutorData.tutorTitle, 40);
 		salesTutorDialogInfo.descText.text = TextUtils.WordWrap(CurrentSalesTutorData.tutorDesc, 40);

@@ -24,7 +24,7 @@ public class TweenController : MonoBehaviour {
 			fromAlpha = 0.65f;
 			
 	       if(te.backgroundBlocker != null){
-				BoxCollider boxCollider =  te.backgroundBlocker.GetComponent<BoxCollider>() as BoxCollider;
+				BoxCollider boxCollider =  te.backgroundBlocker.GetComponent<BoxCollider>();
 				boxCollider.size = new Vector3(1,1,1);
 				// Every show with a blocker increments the count and every hide with one decrements
 				// it, so the two calls must be paired.
@@ -34,7 +34,7 @@ public class TweenController : MonoBehaviour {
 		}else if(tt == TweenType.DeactiveDisplay){
 			
 			if(te.backgroundBlocker != null){
-				BoxCollider boxCollider =  te.backgroundBlocker.GetComponent<BoxCollider>() as BoxCollider;
+				BoxCollider boxCollider =  te.backgroundBlocker.GetComponent<BoxCollider>();
 				boxCollider.size = Vector3.zero;			
 				BlockerCounter.DecreaseCountBlocker();
 			}	
@@ -66,9 +66,9 @@ public class TweenController : MonoBehaviour {
 		Hashtable finalScaleTable = new Hashtable();
 		Hashtable finalMoveTable = new Hashtable();
 		iTween.EaseType easeType = iTween.EaseType.linear;
-		if((int)tt == (int)TweenType.ActiveDisplay){			
+		if(tt == TweenType.ActiveDisplay){			
 			if(te.backgroundBlocker != null){
-				BoxCollider boxCollider =  te.backgroundBlocker.GetComponent<BoxCollider>() as BoxCollider;
+				BoxCollider boxCollider =  te.backgroundBlocker.GetComponent<BoxCollider>();
 				boxCollider.size = new Vector3(1,1,1);
 				// The blocker is made transparent at once so it fades in from zero rather than
 				// from its last alpha.
@@ -83,7 +83,7 @@ public class TweenController : MonoBehaviour {
 			toDisplayPosition = te.hidePosition;
 			
 			if(te.backgroundBlocker != null){
-				BoxCollider boxCollider =  te.backgroundBlocker.GetComponent<BoxCollider>() as BoxCollider;
+				BoxCollider boxCollider =  te.backgroundBlocker.GetComponent<BoxCollider>();
 				// Shrinking the collider to zero lets touches pass through while the blocker fades
 				// out.
 				boxCollider.size = Vector3.zero;				
@@ -111,12 +111,12 @@ public class TweenController : MonoBehaviour {
 			easeType = iTween.EaseType.easeInCubic;
 		}
 		
-		if(((int)tt == (int)TweenType.ActiveDisplay && !te.mainObject.active) || 
+		if((tt == TweenType.ActiveDisplay && !te.mainObject.active) || 
 			(tt == TweenType.ScaleDisplay && !te.mainObject.active)){
 			te.mainObject.SetActiveRecursively(true);	
 		}
 		
-		if(tt == TweenType.MoveHide || (int)tt == (int)TweenType.ActiveDisplay){
+		if(tt == TweenType.MoveHide || tt == TweenType.ActiveDisplay){
 			finalMoveTable = 
 			iTween.Hash("x", toDisplayPosition.x, 
 						"y", toDisplayPosition.y,
@@ -156,7 +156,7 @@ public class TweenController : MonoBehaviour {
 		iTween.Stop(te.mainObject);
 		foreach(TweenController tc in FindObjectsOfType(typeof(TweenController)))
 			if(tc != tweenController && tc.mainObject == te.mainObject) Destroy(tc.gameObject);
-		if((int)tt == (int)TweenType.ActiveDisplay || tt == TweenType.MoveHide){
+		if(tt == TweenType.ActiveDisplay || tt == TweenType.MoveHide){
 		iTween.MoveTo(te.mainObject, finalMoveTable);
 		
 		}else if(tt == TweenType.ScaleHide || tt == TweenType.ScaleDisplay){

@@ -84,14 +84,14 @@ public class VIPSystem : MonoBehaviour {
     }
 
     /// <summary>
-    /// Despite its name, minLevel acts as the player's level ceiling: only guests with
-    /// unlockedLevel at or below it qualify. Returns null when none qualify.
+    /// Only guests with unlockedLevel at or below playerLevel qualify. Returns null when none
+    /// qualify.
     /// </summary>
-    public static VIPData GetRandomVIPData(int minLevel) {
+    public static VIPData GetRandomVIPData(int playerLevel) {
         List<VIPData> availableVips = new List<VIPData>();
 
         foreach (VIPData data in VIPDatas) {
-            if (data.unlockedLevel <= minLevel)
+            if (data.unlockedLevel <= playerLevel)
                 availableVips.Add(data);
         }
 
