@@ -74,15 +74,15 @@ public class CurrentPlatformSetting : MonoBehaviour {
 		 
 		loadingScreenTexture = platformSetting[currentBundleID].loadingScreenTexture;
 		
-		int testint = platformSetting[currentBundleID].productsIds.Length;
-		productIds = new string[testint];
-		for(int i = 0; i < testint; i++){
+		int productCount = platformSetting[currentBundleID].productsIds.Length;
+		productIds = new string[productCount];
+		for(int i = 0; i < productCount; i++){
 			productIds[i] = platformSetting[currentBundleID].productsIds[i];
 		}	
 		
-		int testint2 = platformSetting[currentBundleID].tapjoyPlayPerAction.Length;
-		tapjoyPlayPerActionIDs = new string[testint2];
-		for(int i =0; i < testint2; i++){
+		int playPerActionCount = platformSetting[currentBundleID].tapjoyPlayPerAction.Length;
+		tapjoyPlayPerActionIDs = new string[playPerActionCount];
+		for(int i =0; i < playPerActionCount; i++){
 			tapjoyPlayPerActionIDs[i] = platformSetting[currentBundleID].tapjoyPlayPerAction[i];
 		}	
 	}

@@ -161,7 +161,7 @@ namespace MunerisPlugin
 				// until a zone comes back.
 				if (result != string.Empty)
 				{
-					Manager.LoadTakeover ((string)result, takeoverDelegate, null);
+					Manager.LoadTakeover (result, takeoverDelegate, null);
 					takeoverDelegate = null;
 				}
 			}
