@@ -210,6 +210,10 @@ namespace Game.Tests
 				TestGame.Play(game, "tap NotEnoughPremiumCoinsDialog/Close", "tap ExpandArea", "tap ExpendAreaDialog/BuyByPremiumCoins");
 				Assert.Equal(9, Store.CurrentStore.storeData.numRow);
 				Assert.Equal(5, GameData.CurrentPlayerData.premiumCoins);
+				// Issue 30: the far walls move out to the new last row and column; none is left on the old one.
+				Wall[] walls = Object.FindObjectsOfType<Wall>();
+				Assert.Equal(Enumerable.Repeat(8f, 9), walls.Where(w => Mathf.Abs(w.transform.eulerAngles.y - 180f) < 0.1f).Select(w => Mathf.Round(w.transform.position.z)));
+				Assert.Equal(Enumerable.Repeat(8f, 9), walls.Where(w => Mathf.Abs(w.transform.eulerAngles.y - 270f) < 0.1f).Select(w => Mathf.Round(w.transform.position.x)));
 				Assert.Empty(Engine.Errors);
 			}
 		}
