@@ -273,12 +273,8 @@ namespace Host
 					}
 				}
 			}
-			foreach (GameObject walls in new[] { store.container_walls_top, store.container_walls_bottom, store.container_walls_left, store.container_walls_right }) {
-				walls.transform.parent = store.container_wallContainers.transform;
-			}
-			foreach (GameObject props in new[] { store.container_wallProps_top, store.container_wallProps_bottom, store.container_wallProps_left, store.container_wallProps_right }) {
-				props.transform.parent = store.container_wallPropsContainers.transform;
-			}
+			Into(store.container_wallContainers, store.container_walls_top.transform, store.container_walls_bottom.transform, store.container_walls_left.transform, store.container_walls_right.transform);
+			Into(store.container_wallPropsContainers, store.container_wallProps_top.transform, store.container_wallProps_bottom.transform, store.container_wallProps_left.transform, store.container_wallProps_right.transform);
 			store.zChecker = WallChecker(store, "zChecker", cam.transform, store.container_walls_bottom, store.container_wallProps_bottom, store.container_walls_top, store.container_wallProps_top);
 			store.xChecker = WallChecker(store, "xChecker", cam.transform, store.container_walls_left, store.container_wallProps_left, store.container_walls_right, store.container_wallProps_right);
 		}
